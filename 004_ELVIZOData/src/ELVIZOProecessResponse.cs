@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 using RCCEntity;
+using DeviceInfoCollection = PBXBase.ResponseState;
+using DeviceInfo = PBXBase.ResponseInfo;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -313,6 +315,7 @@ namespace ELVIZOData
             try
             {
                 RCCEntity.OriginatedEvent evt = new RCCEntity.OriginatedEvent();
+                evt.Name = evt.GetType().ToString();
                 // The cross-reference id, not deviceID, decides which client receives the event.
                 evt.MonitorCrossRefID = element.Element(XNS_CSTA + "monitorCrossRefID").Value;
                 evt.CallID = element.Element(XNS_CSTA + "originatedConnection").Element(XNS_CSTA + "callID").Value;
@@ -337,6 +340,7 @@ namespace ELVIZOData
             try
             {
                 RCCEntity.ServiceInitiatedEvent evt = new RCCEntity.ServiceInitiatedEvent();
+                evt.Name = evt.GetType().ToString();
                 evt.MonitorCrossRefID = element.Element(XNS_CSTA + "monitorCrossRefID").Value;
                 evt.CallID = element.Element(XNS_CSTA + "initiatedConnection").Element(XNS_CSTA + "callID").Value;
                 evt.DeviceID = element.Element(XNS_CSTA + "initiatedConnection").Element(XNS_CSTA + "deviceID").Value;

@@ -178,7 +178,7 @@ namespace ELVIZOData
                                         {
                                             //應該不會有空白著情形
                                             //取得Auth字串
-                                            string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "CRYPT_KEY_PLACEHOLDER");
+                                            string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "YOUR_CRYPT_KEY");
                                             string testOl = "DEVICEID:" + BackupDB.ResultSQL[BDB][0].ToString() + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BDB][0].ToString() + "|" + AuthPWD;
                                             SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref testOl);
                                             try
@@ -217,7 +217,7 @@ namespace ELVIZOData
 
                                     //應該不會有空白著情形
                                     //取得Auth字串
-                                    string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "CRYPT_KEY_PLACEHOLDER");
+                                    string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "YOUR_CRYPT_KEY");
 
                                     string testOl = "DEVICEID:" + BackupDB.ResultSQL[BDB][0].ToString() + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BDB][0].ToString() + "|" + AuthPWD;
                                     SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref testOl);

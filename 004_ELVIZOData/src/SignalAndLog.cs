@@ -1109,7 +1109,7 @@ namespace ELVIZOData
                                     SqlDataBase.ChoiceDbDML(ref FisrtRegiPass_DMLStruct, SqlDataBase.DataBaseName);
                                     Replication_DB.NewAndUpdate(authInfo.AuthId.ToString(), Temp_FisrtRegiPass, DateTime.Now);
 
-
+                                    authFirstRegistry = true;
                                     return true;
                                 }
                                 else if (authInfo.AuthPassword == tempItemUser.Password)
@@ -1138,6 +1138,7 @@ namespace ELVIZOData
                         LOG.LogWrite(LogType.Event, "CheckAuthAccount", "insert User UserListPassword", "");
                         Replication_DB.NewAndUpdate(authInfo.AuthId.ToString(), authInfo.AuthPassword.ToString(), DateTime.Now);
 
+                        authFirstRegistry = true;
                         return true;
                     }
                     else
@@ -1277,8 +1278,8 @@ namespace ELVIZOData
                     SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
                     m_SelectStruct.SQLString = InsertString;
 
-                    SqlDataBase.DataBaseName = "Provider=SQLOLEDB;Data Source=" + System.Windows.Forms.Application.StartupPath.ToString() + "\\CM_Gateway_DB.db";
-                    SqlDataBase.DataBaseName_log = "Provider=SQLOLEDB;Data Source=" + System.Windows.Forms.Application.StartupPath.ToString() + "\\CM_Gateway_LOG_DB.db";
+                    SqlDataBase.DataBaseName = "Provider=SQLOLEDB;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "\\CM_Gateway_DB.db";
+                    SqlDataBase.DataBaseName_log = "Provider=SQLOLEDB;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "\\CM_Gateway_LOG_DB.db";
 
                     SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
                     if (m_SelectStruct.Succed)

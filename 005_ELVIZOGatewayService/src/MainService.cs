@@ -42,7 +42,7 @@ namespace ELVIZOGatewayService
                 string ProcessPath = "";
                 try
                 {
-                    string OCXIP = Process.GetCurrentProcess().MainModule.FileName.ToString();
+                    string OCXIP = typeof(MainService).Assembly.Location.Replace('/', '\\');
                     string[] TempOCXIP = new string[0];
                     ProcessPath = "";
                     TempOCXIP = OCXIP.Split('\\');
@@ -103,7 +103,7 @@ namespace ELVIZOGatewayService
 
                 // The log system is initialized with the IP read from the database, not the one
                 // from the config file. Start runs only when this returns true.
-                if (SignalAndLog.LOG.LogInitialize(strCompanyCode, Temp_GatewayName, int.Parse(LOGFILESIZE), int.Parse(logLevel), SignalAndLog.LogLevel.MaxLOG, TEMP__GatewayIP) == true)
+                if (SignalAndLog.LOG.LogInitialize(strCompanyCode, Temp_GatewayName, int.Parse(LOGFILESIZE), int.Parse(logLevel), SignalAndLog.LogLevel.Debug, TEMP__GatewayIP) == true)
                 {
                     GatewayLOG("LogInitialize Started");
                     Start();
@@ -184,14 +184,14 @@ namespace ELVIZOGatewayService
                         }
                         catch
                         {
-                            SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.CRITICAL_ERROR, "CM Sart Fail", "CM Sart Fail", Temp_TenantPrefix.CMIP);
+                            SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CM Sart Fail", "CM Sart Fail", Temp_TenantPrefix.CMIP);
                         }
                     }
                 }
                 catch
                 {
                     // 예외 발생시 로그 폼으로 연결 해제에 대한 부분 처리 
-                    SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.CRITICAL_ERROR, "connected Fail", "CM connected Fail", Temp_TenantPrefix.CMIP);
+                    SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "connected Fail", "CM connected Fail", Temp_TenantPrefix.CMIP);
                 }
             }
         }
@@ -218,13 +218,13 @@ namespace ELVIZOGatewayService
                     }
                     catch
                     {
-                        SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.CRITICAL_ERROR, "CM disconnected Fail", "CM disconnected Fail", Temp_TenantPrefix.CMIP);
+                        SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CM disconnected Fail", "CM disconnected Fail", Temp_TenantPrefix.CMIP);
                     }
                 }
                 catch
                 {
                     // 예외 발생시 로그 폼으로 연결 해제에 대한 부분 처리 
-                    SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.CRITICAL_ERROR, "disconnected Fail", "CM disconnected Fail", Temp_TenantPrefix.CMIP);
+                    SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "disconnected Fail", "CM disconnected Fail", Temp_TenantPrefix.CMIP);
                 }
             }
 

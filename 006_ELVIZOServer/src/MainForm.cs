@@ -69,7 +69,7 @@ namespace ELVIZOServer
 
             if (bError)
             {
-                ELVIZOData.SignalAndLog.LOG.LogInitialize(LogPath, LOGFileName, int.Parse(PolicyDay), int.Parse(MaxFileSize), SignalAndLog.LogLevel.L_DEBUG);
+                ELVIZOData.SignalAndLog.LOG.LogInitialize(LogPath, LOGFileName, int.Parse(PolicyDay), int.Parse(MaxFileSize), SignalAndLog.LogLevel.Debug, TEMP__GatewayIP);
             }
             this.Hide();
             Start();
@@ -127,12 +127,12 @@ namespace ELVIZOServer
                     }
                     catch
                     {
-                        ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.L_SYSTEM, "CM Sart Fail", "CM Sart Fail", TenantPrefixTemp.CMIP);
+                        ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CM Sart Fail", "CM Sart Fail", TenantPrefixTemp.CMIP);
                     }
                 }
                 catch
                 {
-                    ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.L_SYSTEM, "connected Fail", "CM connected Fail", TenantPrefixTemp.CMIP);
+                    ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "connected Fail", "CM connected Fail", TenantPrefixTemp.CMIP);
                 }
             }
         }
@@ -157,12 +157,12 @@ namespace ELVIZOServer
                     }
                     catch
                     {
-                        ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.L_SYSTEM, "CM disconnected Fail", "CM disconnected Fail", TenantPrefixTemp.CMIP);
+                        ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CM disconnected Fail", "CM disconnected Fail", TenantPrefixTemp.CMIP);
                     }
                 }
                 catch
                 {
-                    ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.L_SYSTEM, "disconnected Fail", "CM disconnected Fail", TenantPrefixTemp.CMIP);
+                    ELVIZOData.SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "disconnected Fail", "CM disconnected Fail", TenantPrefixTemp.CMIP);
                 }
             }
 
