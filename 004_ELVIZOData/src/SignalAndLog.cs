@@ -1439,10 +1439,10 @@ namespace ELVIZOData
                     }
                     else
                     {
-                        return ReturnString + "\\";
+                        return ReturnString + Path.DirectorySeparatorChar;
                     }
                 }
-                return ReturnString + "\\";
+                return ReturnString + Path.DirectorySeparatorChar;
             }
 
 
