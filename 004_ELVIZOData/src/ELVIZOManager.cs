@@ -48,8 +48,9 @@ namespace ELVIZOData
         {
             if (client != null)
                 return;
-            client = new TcpClient();
-            client.Connect(cmIp, cmPort);
+            TcpClient connection = new TcpClient();
+            connection.Connect(cmIp, cmPort);
+            client = connection;
             TcpKeepAliveHelper.SetKeepAliveValuesManaged(client.Client, true, 30000, 5000);
             stream = client.GetStream();
             Thread receive = new Thread(ReceiveLoop);

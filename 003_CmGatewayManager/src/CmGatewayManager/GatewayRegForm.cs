@@ -171,7 +171,7 @@ namespace CmGatewayManager
 
                 try
                 {
-                    string prodAssem = Process.GetCurrentProcess().MainModule.FileName.ToString();
+                    string prodAssem = Application.ExecutablePath.Replace('/', '\\');
                     strFilePath = "";
 
                     string[] splitString = new string[] { };
@@ -490,7 +490,7 @@ namespace CmGatewayManager
                 // Derives the executable's folder with a trailing backslash, e.g.
                 // "C:\Tools\Manager.exe" splits into three parts and the first two give
                 // "C:\Tools\". Any failure leaves it empty and skips the warning.
-                string prodAssem = Process.GetCurrentProcess().MainModule.FileName.ToString();
+                string prodAssem = Application.ExecutablePath.Replace('/', '\\');
                 strFilePath = "";
 
                 string[] splitString = new string[] { };
