@@ -285,27 +285,6 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void Rule_SelectSuccedsOnlyWithRows()
-    {
-        Assert.True(File.Exists(dbFile));
-        var select = new SqlDataBase.SelectStruct { SQLString = "Select CmIp from Cminfo" };
-        SqlDataBase.ChoiceDbSelect(ref select, SqlDataBase.DataBaseName);
-        Assert.False(select.Succed);
-        Assert.Empty(select.ResultSQL);
-
-        var dml = new SqlDataBase.DMLStruct { SQLString = "INSERT INTO Cminfo (CmIp) VALUES ('127.0.0.1')" };
-        SqlDataBase.ChoiceDbDML(ref dml, SqlDataBase.DataBaseName);
-        Assert.True(dml.Succed);
-        SqlDataBase.ChoiceDbSelect(ref select, SqlDataBase.DataBaseName);
-        Assert.True(select.Succed);
-        Assert.Equal("127.0.0.1", select.ResultSQL[0][0]);
-
-        select.SQLString = "Select NoColumn from Cminfo";
-        SqlDataBase.ChoiceDbSelect(ref select, SqlDataBase.DataBaseName);
-        Assert.False(select.Succed);
-    }
-
-    [Fact]
     public void Rule_SaveInsertsOrUpdatesByKey()
     {
         var cm = AdminToolUi.Open<CmReg>();

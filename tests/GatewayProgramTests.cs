@@ -24,24 +24,35 @@ public class GatewayProgramTests : IDisposable
         cm.Kill();
     }
 
-    void ClientRegisters()
+    // Registers device 1001 and, given a password, authenticates it: the Auth_Proc answer.
+    string ClientRegisters(string password = null)
     {
         using (var client = new GatewayClient(port, "1001"))
         {
             client.Send("Client_REG");
             Assert.Equal("1001\x03" + "10\x03", client.Next(m => m.Item2 == "TenantPrefixNumber").Item1);
+            if (password == null)
+                return null;
+            client.Send("DEVICEID:1001,RCCVVERSION:R1.0.21,AUTH:1001|" + GatewayClient.Encrypt(password));
+            return client.Next(m => m.Item1 == "Auth_Proc").Item2;
         }
     }
 
-    [Fact]
-    public void G1_ServerProgram_LoadStartsTheGateway_CloseStopsIt()
+    ELVIZOServer.MainForm StartServerProgram()
     {
         var form = new ELVIZOServer.MainForm();
         form.TEMP__GatewayPort = port.ToString();
         form.Show();
         Application.DoEvents();
+        return form;
+    }
+
+    [Fact]
+    public void G1_ServerProgram_LoadStartsTheGateway_CloseStopsIt()
+    {
+        var form = StartServerProgram();
         Assert.Contains("<StartApplicationSession ", GatewayDatabase.LogText());
-        ClientRegisters();
+        Assert.Equal("Registry", ClientRegisters("pw1"));
 
         form.Close();
         Assert.Contains("<StopApplicationSession ", GatewayDatabase.LogText());
@@ -49,6 +60,12 @@ public class GatewayProgramTests : IDisposable
         var select = new SqlDataBase.SelectStruct { SQLString = "Select CmgateIp from CmGatewayInfo" };
         SqlDataBase.IP_DbSelect(ref select, "127.0.0.1", port.ToString());
         Assert.False(select.Succed);
+
+        // Started again, as a new process with no user list in memory: the stored password holds.
+        Replication_DB.All_UserList.Clear();
+        form = StartServerProgram();
+        Assert.Equal("Failure", ClientRegisters("wrong"));
+        form.Close();
     }
 
     [Fact]

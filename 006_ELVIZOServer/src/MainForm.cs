@@ -103,6 +103,8 @@ namespace ELVIZOServer
                                         int.Parse(TEMP__GatewayPort));
 
             ELVIZOData.SignalAndLog.Read_TenantPrefix();
+            ELVIZOData.SignalAndLog.CheckTable_UserListPassword();
+            ELVIZOData.Replication_DB.InitUserList();
 
             for (int TPIndex = 0; TPIndex < ELVIZOData.SignalAndLog.TenantPrefixList.Count; TPIndex++)
             {
