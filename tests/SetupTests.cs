@@ -24,12 +24,12 @@ public class SetupTests : IDisposable
     }
 
     // upgrade.dat stands for the new installer: a script that lays its own a.cfg into the install
-    // folder and leaves a mark that it ran.
-    Process StartSetup(string installDir, string cmdLog)
+    // folder (or, leaving it unwritable, a link to a missing folder) and leaves a mark that it ran.
+    Process StartSetup(string installDir, string cmdLog, bool locksCfg = false)
     {
         File.Copy(Path.Combine(TestPaths.Bin, "setup.exe"), Path.Combine(dir, "setup.exe"));
         Write("upgrade.ini", "[ProductName]\nDemo\n[PreProductCode]\n" + productCode + "\n[KillProcesses]\nELVIZOServer.exe\n[BackupFiles]\na.cfg\n");
-        string dat = Write("upgrade.dat", "#!/bin/sh\necho new > '" + installDir + "/a.cfg'\necho ran > '" + dir + "/ran.txt'\n");
+        string dat = Write("upgrade.dat", "#!/bin/sh\n" + (locksCfg ? "ln -sf /nonexistent/a.cfg '" + installDir + "/a.cfg'" : "echo new > '" + installDir + "/a.cfg'") + "\necho ran > '" + dir + "/ran.txt'\n");
         Process.Start("chmod", "+x '" + dat + "'").WaitForExit();
         var start = TestPaths.Mono("setup.exe", dir);
         start.EnvironmentVariables["CMD_LOG"] = cmdLog;
@@ -47,27 +47,34 @@ public class SetupTests : IDisposable
     }
 
     [Theory]
-    [InlineData("Return", "old")]
-    [InlineData("Tab Return", null)]
-    public void S2_UpgradeOverEarlierVersion_AsksBacksUpUninstallsAndRestores(string key, string cfgAfter)
+    [InlineData("Return", "old", false)]
+    [InlineData("Tab Return", null, false)]
+    [InlineData("Return", null, true)]
+    public void S2_UpgradeOverEarlierVersion_AsksBacksUpUninstallsAndRestores(string key, string cfgAfter, bool installerLocksCfg)
     {
         string install = Directory.CreateDirectory(Path.Combine(dir, "install")).FullName;
         File.WriteAllText(Path.Combine(install, "a.cfg"), "old");
                 string cmdLog = Path.Combine(dir, "cmd.log");
         TestPaths.AddUninstallKey(productCode, install + "/");
 
-        var setup = StartSetup(install, cmdLog);
+        var setup = StartSetup(install, cmdLog, installerLocksCfg);
         string window = TestPaths.Run("xdotool", "search --sync --name \"Demo - InstallShield Wizard\"", null).Split('\n')[0];
         TestPaths.Run("xdotool", "key --window " + window + " " + key, null);
         Assert.True(setup.WaitForExit(60000));
 
-        if (cfgAfter == null)
+        if (key != "Return")
         {
             Assert.False(File.Exists(Path.Combine(dir, "ran.txt")));
             Assert.False(File.Exists(cmdLog));
             return;
         }
         Assert.True(File.Exists(Path.Combine(dir, "ran.txt")));
+        if (installerLocksCfg)
+        {
+            // A file that could not be restored stays in the backup folder.
+            Assert.Equal("old", File.ReadAllText(Path.Combine(install, "cfg_bak", "a.cfg")));
+            return;
+        }
         Assert.Equal(cfgAfter, File.ReadAllText(Path.Combine(install, "a.cfg")).Trim());
         Assert.False(Directory.Exists(Path.Combine(install, "cfg_bak")));
         string[] commands = File.ReadAllLines(cmdLog);

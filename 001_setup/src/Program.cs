@@ -133,6 +133,7 @@ namespace setup
             }
             else
             {
+                bool restored = true;
                 foreach (var item in backupFiles)
                 {
                     try
@@ -141,15 +142,19 @@ namespace setup
                     }
                     catch
                     {
+                        // A file that was never backed up has nothing to restore.
+                        if (File.Exists(bakPath + item))
+                            restored = false;
                     }
                 }
 
-                // Pause briefly before removing the backup folder after the copies; any failure to
-                // delete it is ignored.
+                // Pause briefly before removing the backup folder after the copies; it is kept
+                // when a file could not be restored, and any failure to delete it is ignored.
                 Thread.Sleep(300);
                 try
                 {
-                    Directory.Delete(bakPath, true);
+                    if (restored)
+                        Directory.Delete(bakPath, true);
                 }
                 catch
                 {

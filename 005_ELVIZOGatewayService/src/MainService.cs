@@ -119,6 +119,7 @@ namespace ELVIZOGatewayService
             catch (Exception ex)
             {
                 GatewayLOG("LOAD ERROR " + ex.ToString());
+                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "LOAD ERROR", ex.ToString(), TEMP__GatewayIP);
             }
             GatewayLOG("LOAD END");
         }

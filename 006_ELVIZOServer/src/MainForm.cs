@@ -19,8 +19,8 @@ namespace ELVIZOServer
         {
             InitializeComponent();
 
-            // The form is kept out of the taskbar and minimized, and OnLoad also hides it, so the
-            // server runs without a visible window.
+            // The form is kept out of the taskbar and minimized, and OnLoad and OnShown also hide
+            // it, so the server runs without a visible window.
             ShowInTaskbar = false;
             WindowState = FormWindowState.Minimized;
         }
@@ -81,6 +81,8 @@ namespace ELVIZOServer
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            // Application.Run shows the form after OnLoad returns, so it is hidden again here.
+            this.Hide();
         }
 
         protected override void OnResize(EventArgs e)
@@ -168,8 +170,10 @@ namespace ELVIZOServer
                 }
             }
 
-            // The gateway server is stopped only after every manager has been asked to stop.
-            ELVIZOMain.StopServer();
+            // The gateway server is stopped only after every manager has been asked to stop, and
+            // only when Start got as far as creating it.
+            if (ELVIZOMain != null)
+                ELVIZOMain.StopServer();
         }
 
 
