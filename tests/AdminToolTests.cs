@@ -83,7 +83,9 @@ public class AdminToolTests : IDisposable
                 AdminToolUi.Click(form, "buttonListToSelect_Click");
             }
             Assert.Equal(new[] { "127.0.0.11|CM A", "127.0.0.12|CM B" }, AdminToolUi.Rows(form, "listCM"));
+            // A second >> with no new pick takes nothing more out.
             AdminToolUi.Select(form, "listCM", 0);
+            AdminToolUi.Click(form, "buttonSelectToList_Click");
             AdminToolUi.Click(form, "buttonSelectToList_Click");
             Assert.Equal(new[] { "127.0.0.12|CM B" }, AdminToolUi.Rows(form, "listCM"));
 
@@ -309,6 +311,35 @@ public class AdminToolTests : IDisposable
         }
         Assert.Equal(new[] { "127.0.0.1|second" }, AdminToolUi.Query("Select CmIp,CmMemo from Cminfo"));
         Assert.Equal(new[] { "TenantInfo|second" }, AdminToolUi.Query("Select Sync_tablename,SyncTableMemo from SyncTableName"));
+    }
+
+    [Fact]
+    public void Rule_SaveThatWritesNothingSaysSoAndKeepsTheGatewayRow()
+    {
+        AdminToolUi.Exec("DROP TABLE Cminfo");
+        AdminToolUi.Exec("DROP TABLE SyncTableName");
+        AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp,GwPort,LogFilePath,logLevel,LogFileSize,LOGPolicyDay) VALUES ('127.0.0.1','8080',@p0,'Debug','100','7')", dir);
+        AdminToolUi.Exec("CREATE TRIGGER insert_fails BEFORE INSERT ON CmGatewayInfo BEGIN SELECT RAISE(FAIL, 'disk full'); END");
+        var cm = AdminToolUi.Open<CmReg>();
+        var table = AdminToolUi.Open<TableNameForm>();
+        var gateway = AdminToolUi.Open<GatewayRegForm>();
+        try
+        {
+            AdminToolUi.SetText(cm, "textCmIP", "127.0.0.1");
+            AdminToolUi.SetText(cm, "textPort", "5001");
+            AdminToolUi.Click(cm, "ButtonSave_Click");
+            AdminToolUi.SetText(table, "textTableName", "TenantInfo");
+            AdminToolUi.Click(table, "ButtonSave_Click");
+            AdminToolUi.Click(gateway, "ButtonSave_Click");
+            Assert.Equal(new[] { "save CM IP Fail ", "save SyncTableName Fail ", "Gateway Insert Fail ReTry Again" }, AdminToolUi.TakeMessages());
+        }
+        finally
+        {
+            AdminToolUi.Close(cm);
+            AdminToolUi.Close(table);
+            AdminToolUi.Close(gateway);
+        }
+        Assert.Equal(new[] { "127.0.0.1|8080" }, AdminToolUi.Query("Select CmgateIp,GwPort from CmGatewayInfo"));
     }
 
     [Fact]

@@ -68,7 +68,10 @@ namespace CmGatewayManager
             }
             catch (Exception)
             {
-                // Any exception gives false, and the caller then skips the refresh.
+                // Any exception gives false, and the caller then skips the refresh. The open
+                // transaction is rolled back and the connection closed, so no lock stays held.
+                if (tran != null) tran.Dispose();
+                cn.Close();
                 return false;
             }
         }
@@ -210,6 +213,7 @@ namespace CmGatewayManager
                 SQL = new SqlDataBase.SelectStruct();
                 SQL.SQLString = strCmIp;
                 SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
+                bool saved = true;
 
                 if (SQL.Succed)
                 {
@@ -225,6 +229,8 @@ namespace CmGatewayManager
                         // 성공여부 처리 
                         if (DML.Succed)
                             this.DisplayView();
+                        else
+                            saved = false;
  
 
 
@@ -235,8 +241,13 @@ namespace CmGatewayManager
 
                     if (this.InsertTenant())
                         this.DisplayView();
+                    else
+                        saved = false;
                     }
-                MessageBox.Show("It has been saved.");
+                if (saved)
+                    MessageBox.Show("It has been saved.");
+                else
+                    MessageBox.Show("save CM IP Fail ");
             }
         }
 

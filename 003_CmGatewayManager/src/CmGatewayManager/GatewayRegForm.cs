@@ -204,11 +204,8 @@ namespace CmGatewayManager
 
             SqlDataBase.DMLStruct SQL = new SqlDataBase.DMLStruct();
 
-            // This delete runs through its own call before the transaction opens, so it is not
-            // undone when an insert below fails.
+            // This delete runs inside the transaction below, so it is undone when an insert fails.
             SQL.SQLString = "delete from GWCMList  where CmgateIp='" + textGateIP.Text.Replace("'", "''") + "'";
-
-            SqlDataBase.ChoiceDbDML(ref SQL, SqlDataBase.DataBaseName);
 
             SQLiteTransaction SqlTransaction = null;
 
@@ -236,6 +233,8 @@ namespace CmGatewayManager
 
                 Select42.Transaction = SqlTransaction;
 
+                using (SQLiteCommand Delete42 = new SQLiteCommand(SQL.SQLString, SqlConnection, SqlTransaction)) Delete42.ExecuteNonQuery();
+
                 // Prepared once and reused; only the parameter values change for each row.
                 Select42.Prepare();
 
@@ -261,6 +260,8 @@ namespace CmGatewayManager
             }
             catch (Exception )
             {
+                if (SqlTransaction != null) SqlTransaction.Dispose();
+                SqlConnection.Close();
 
                 // Returning false stops ButtonSave_Click before the gateway row is replaced.
                 MessageBox.Show("CM LIST Insert Fail ReTry Again");
@@ -312,6 +313,11 @@ namespace CmGatewayManager
 
                 Select42.Transaction = SqlTransaction;
 
+                // CmGatewayInfo holds a single gateway. Every save empties the whole table and
+                // inserts the form's values as the one row, in one transaction, which is why
+                // GWListDisplay reads only row 0.
+                using (SQLiteCommand Delete42 = new SQLiteCommand("Delete from CmGatewayInfo ", SqlConnection, SqlTransaction)) Delete42.ExecuteNonQuery();
+
                 Select42.Prepare();
 
                 parms42[0].Value = textGateIP.Text;
@@ -338,8 +344,11 @@ namespace CmGatewayManager
             }
             catch (Exception )
             {
+                if (SqlTransaction != null) SqlTransaction.Dispose();
                 SqlConnection.Close();
-                SqlTransaction.Dispose();
+
+                // Returning false stops ButtonSave_Click before it tells the user the data was saved.
+                MessageBox.Show("Gateway Insert Fail ReTry Again");
 
                 return false;
 
@@ -472,6 +481,7 @@ namespace CmGatewayManager
                 // The index is that of the last selection change in listCM, kept in the hidden
                 // textSelectCmListIndex.
                 listCM.Items.RemoveAt(Int32.Parse(textSelectCmListIndex.Text));
+                textSelectCmListIndex.Text = "";
             });
 
         }
@@ -525,15 +535,7 @@ namespace CmGatewayManager
 
             // Reached only after the CM list was written, so a failed list insert leaves the
             // gateway row untouched.
-            SqlDataBase.DMLStruct DML = new SqlDataBase.DMLStruct();
-
-            // CmGatewayInfo holds a single gateway. Every save empties the whole table and inserts
-            // the form's values as the one row, which is why GWListDisplay reads only row 0.
-            DML.SQLString = "Delete from CmGatewayInfo ";
-
-            SqlDataBase.ChoiceDbDML(ref DML, SqlDataBase.DataBaseName);
-
-            InsertGateway();
+            if (InsertGateway() == false) return;
 
             GWListDisplay();
             CMDisplayView();
@@ -788,6 +790,8 @@ namespace CmGatewayManager
             startInfo.Verb = "runas";
             cmdProcess.StartInfo = startInfo;
             cmdProcess.Start();
+            // Standard error is drained as it comes, so a full error pipe cannot block cmd.
+            cmdProcess.BeginErrorReadLine();
             // The script name is relative to the working directory, so the script must sit next to
             // the executable.
             string strWrite = "Install_Ubibase-Snmp_with_HealthLib.cmd";
@@ -850,6 +854,8 @@ namespace CmGatewayManager
             startInfo.Verb = "runas";
             cmdProcess.StartInfo = startInfo;
             cmdProcess.Start();
+            // Standard error is drained as it comes, so a full error pipe cannot block cmd.
+            cmdProcess.BeginErrorReadLine();
             string strWrite = "Uninstall_Ubibase-Snmp_with_HealthLib.cmd";
             cmdProcess.StandardInput.Write(strWrite);
             strWrite = Environment.NewLine ?? "";

@@ -80,6 +80,10 @@ namespace CmGatewayManager
             }
             catch (Exception)
             {
+                // The open transaction is rolled back and the connection closed, so no lock stays
+                // held.
+                if (sQLiteTransaction != null) sQLiteTransaction.Dispose();
+                sQLiteConnection.Close();
                 flag = false;
             }
             return flag;
@@ -163,6 +167,7 @@ namespace CmGatewayManager
                 SQLString = str
             };
             SqlDataBase.ChoiceDbSelect(ref selectStruct, SqlDataBase.DataBaseName);
+            bool flag = true;
             // A matching row gets only its memo and LastChangeTime rewritten; the name stays as it
             // is.
             if (selectStruct.Succed)
@@ -176,13 +181,20 @@ namespace CmGatewayManager
                 {
                     this.DisplayView();
                 }
+                else
+                {
+                    flag = false;
+                }
             }
             else if (this.InsertTenant())
             {
                 this.DisplayView();
             }
-            // This shows even when the update or insert failed.
-            MessageBox.Show("It has been saved.");
+            else
+            {
+                flag = false;
+            }
+            MessageBox.Show(flag ? "It has been saved." : "save SyncTableName Fail ");
         }
 
         private void ButtonDelete_Click(object sender, EventArgs e)
