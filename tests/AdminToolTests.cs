@@ -190,6 +190,7 @@ public class AdminToolTests : IDisposable
         var form = AdminToolUi.Open<DBSyncForm>();
         try
         {
+            AdminToolUi.Click(form, "ButtonDelete_Click");
             AdminToolUi.Click(form, "ButtonSave_Click");
             AdminToolUi.Run(() => AdminToolUi.Get<ComboBox>(form, "comboGateWayIP").SelectedIndex = 0);
             Assert.Equal("GW one", AdminToolUi.Get<TextBox>(form, "textGateName").Text);
@@ -199,7 +200,7 @@ public class AdminToolTests : IDisposable
             AdminToolUi.Run(() => AdminToolUi.Get<ComboBox>(form, "comboBoxDBTablename").SelectedItem = "UserListPassword");
             Assert.Equal("users", AdminToolUi.Get<TextBox>(form, "textSyncMemo").Text);
             AdminToolUi.Click(form, "ButtonSave_Click");
-            Assert.Equal(new[] { "Local GateWay IP is No Select No Save !!", "Cyclic Time(S) is No Select No Save !!", "DB Table Name is No Select No Save !!", "Sync GateWay IP is Space !!" },
+            Assert.Equal(new[] { "delete DBSync Data No Match ", "Local GateWay IP is No Select No Save !!", "Cyclic Time(S) is No Select No Save !!", "DB Table Name is No Select No Save !!", "Sync GateWay IP is Space !!" },
                 AdminToolUi.TakeMessages());
 
             AdminToolUi.SetText(form, "textBoxBackupIP", "127.0.0.2");
@@ -349,6 +350,11 @@ public class AdminToolTests : IDisposable
         AdminToolUi.Exec("CREATE TABLE ClientIPPolicy (CmgateIp varchar(100) NOT NULL, BackupIP varchar(100), BackupPort varchar(100), RedundancyDEV varchar(100), LastChangeTime varchar(20), PRIMARY KEY (CmgateIp, BackupIP, BackupPort))");
         AdminToolUi.Exec("INSERT INTO ClientIPPolicy VALUES (@p0, @p1, @p2, @p3, @p4)", "127.0.0.1", "127.0.0.2", "8082", "Geo Redundancy", "2024-01-01 00:00:00");
         AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp) VALUES ('127.0.0.1')");
+        // A backup table left from an earlier run that cannot take the copy: the rows stay where they are.
+        AdminToolUi.Exec("CREATE TABLE ClientIPPolicy1 (CmgateIp varchar(100))");
+        AdminToolUi.Close(AdminToolUi.Open<ClientPolicyForm>());
+        Assert.Single(AdminToolUi.Query("Select BackupIP from ClientIPPolicy"));
+        AdminToolUi.Exec("DROP TABLE ClientIPPolicy1");
 
         var form = AdminToolUi.Open<ClientPolicyForm>();
         try

@@ -35,6 +35,8 @@ namespace CmGatewayManager
             DmlSQL.SQLString = "";
             DmlSQL.SQLString = DmlSQL.SQLString + "INSERT INTO ClientIPPolicy1(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
+            // A failed copy leaves ClientIPPolicy and its rows as they are.
+            if (!DmlSQL.Succed) return;
             DmlSQL.SQLString = "";
             DmlSQL.SQLString = DmlSQL.SQLString + "drop table ClientIPPolicy";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
@@ -55,6 +57,8 @@ namespace CmGatewayManager
             DmlSQL.SQLString = "";
             DmlSQL.SQLString = DmlSQL.SQLString + "INSERT INTO ClientIPPolicy(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy1";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
+            // A failed copy back keeps the rows in ClientIPPolicy1.
+            if (!DmlSQL.Succed) return;
             DmlSQL.SQLString = "";
             DmlSQL.SQLString = DmlSQL.SQLString + "drop table ClientIPPolicy1";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);

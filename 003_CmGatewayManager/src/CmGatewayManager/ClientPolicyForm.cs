@@ -159,9 +159,8 @@ namespace CmGatewayManager
             Class.SqlDataBase.DMLStruct DmlSQL;
             DmlSQL = new Class.SqlDataBase.DMLStruct();
             // The VC row for the gateway is replaced, not updated. The old row is deleted, then
-            // one row is inserted from the text boxes.
+            // one row is inserted from the text boxes, both in one transaction.
             DmlSQL.SQLString = "delete from ClientIpPolicy_VC_IP  where CmgateIp='" + comboGateWayIP.SelectedItem.ToString().Replace("'", "''") + "'";
-            Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, Class.SqlDataBase.DataBaseName);
             SQLiteTransaction tr = null;
             SQLiteConnection Connect = new SQLiteConnection(Class.SqlDataBase.DataBaseName);
 
@@ -180,6 +179,7 @@ namespace CmGatewayManager
                 Connect.Open();
                 tr = Connect.BeginTransaction();
                 Insertcmd.Transaction = tr;
+                using (SQLiteCommand Deletecmd = new SQLiteCommand(DmlSQL.SQLString, Connect, tr)) Deletecmd.ExecuteNonQuery();
                 // The command is prepared once. Only the parameter values change for each row in
                 // the loop.
                 Insertcmd.Prepare();
@@ -196,6 +196,8 @@ namespace CmGatewayManager
             }
             catch (System.Exception)
             {
+                if (tr != null) tr.Dispose();
+                Connect.Close();
                 MessageBox.Show("VC PBX IP Insert Fail ReTry Again");
             }
         }
@@ -259,6 +261,7 @@ namespace CmGatewayManager
                 // A blank, non-numeric or out-of-range index throws here. The empty catch then
                 // leaves the list and the input boxes unchanged.
                 ListGatewayBackupIpList.Items.RemoveAt(Int32.Parse(textSelectBackuptIndex.Text));
+                textSelectBackuptIndex.Text = "";
                 }));
                 textBoxBackupIP.Text = "";
                 textBoxBackupPort.Text = "";
@@ -306,9 +309,9 @@ namespace CmGatewayManager
             Class.SqlDataBase.DMLStruct DmlSQL;
             DmlSQL = new Class.SqlDataBase.DMLStruct();
             // The saved set for the gateway is replaced as a whole: this deletes every row for it,
-            // then inserts one row per list item. With an empty list only the delete takes effect.
+            // then inserts one row per list item, in one transaction. With an empty list only the
+            // delete takes effect.
             DmlSQL.SQLString = "delete from ClientIPPolicy  where CmgateIp='" + comboGateWayIP.SelectedItem.ToString().Replace("'", "''") + "'";
-            Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, Class.SqlDataBase.DataBaseName);
             SQLiteTransaction tr = null;
             SQLiteConnection Connect = new SQLiteConnection(Class.SqlDataBase.DataBaseName);
 
@@ -329,6 +332,7 @@ namespace CmGatewayManager
                 Connect.Open();
                 tr = Connect.BeginTransaction();
                 Insertcmd.Transaction = tr;
+                using (SQLiteCommand Deletecmd = new SQLiteCommand(DmlSQL.SQLString, Connect, tr)) Deletecmd.ExecuteNonQuery();
                 Insertcmd.Prepare();
 
                 for (int i = 0; i < ListGatewayBackupIpList.Items.Count; i++)
@@ -351,6 +355,8 @@ namespace CmGatewayManager
             }
             catch (System.Exception)
             {
+                if (tr != null) tr.Dispose();
+                Connect.Close();
                 MessageBox.Show("Gateway Backup IP Insert Fail ReTry Again");
             }
 
@@ -368,6 +374,7 @@ namespace CmGatewayManager
             // Compares the enum name. "Yes" equals DialogResult.Yes.
             if (result.ToString() != "Yes")
             {
+                buttonUpdateTable.Visible = true;
                 return;
             }
             // Unlike the check in isUpdateClientIPPolicy, this rebuild always runs. It copies only

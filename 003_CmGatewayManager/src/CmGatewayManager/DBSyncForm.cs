@@ -235,8 +235,11 @@ namespace CmGatewayManager
             }
             catch (Exception)
             {
-                // Any failure returns false, and the caller then leaves the inputs and list
-                // unchanged.
+                // Any failure rolls back, closes, tells the user and returns false, and the caller
+                // then leaves the inputs and list unchanged.
+                if (transaction != null) transaction.Dispose();
+                sqlite3Connection.Close();
+                MessageBox.Show("DBSync Insert Fail ReTry Again");
                 return false;
             }
         }
@@ -416,10 +419,11 @@ namespace CmGatewayManager
         private void DeleteTenant()
         {
             // The row to delete comes from the current input values, not from the list selection.
-            // The list handler copies the selected row into these inputs.
-            string Sql = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString())
+            // The list handler copies the selected row into these inputs. A combo with nothing
+            // selected gives "", which matches no row.
+            string Sql = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(Convert.ToString(comboGateWayIP.SelectedItem))
                 + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text.ToString())
-                + "'  and Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString())
+                + "'  and Sync_tablename = '" + SqlText(Convert.ToString(comboBoxDBTablename.SelectedItem))
                 + "' limit 1";
 
             Class.SqlDataBase.SelectStruct SQL;
