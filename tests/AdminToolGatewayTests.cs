@@ -188,6 +188,10 @@ public class AdminToolGatewayTests : IDisposable
                 Assert.Equal(new[] { "Target Gateyate IP Same Select(Send) Gateyate IP", "'Yes' Select Client List Move Gateway \r\rAre you sure you want to proceed?" },
                     AdminToolUi.TakeMessages());
                 Assert.Equal(Tuple.Create("7001\u00037", "ChangeGateIP^127.0.0.1^" + port), first.Next(m => m.Item2.StartsWith("ChangeGateIP")));
+
+                // Displayed again, nothing is checked.
+                AdminToolUi.Click(form, "buttonDisplay_Click");
+                Assert.Equal("", AdminToolUi.Get<TextBox>(form, "textBoxSelectCount").Text);
             }
             finally
             {
@@ -199,7 +203,7 @@ public class AdminToolGatewayTests : IDisposable
     [Fact]
     public void Rule_ClientMoveGoesToTheRelayOfTheTargetWhenItHasOne()
     {
-        AdminToolUi.Exec("INSERT INTO ClientIPPolicy (CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort) VALUES ('127.0.0.1','127.0.0.1',@p0,'Geo Redundancy','127.0.0.1','18999')", port);
+        AdminToolUi.Exec("INSERT INTO ClientIPPolicy (CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort) VALUES ('127.0.0.1','127.0.0.1',@p0,'Geo Redundancy','127.0.0.1','18999'),('127.0.0.1','127.0.0.2','1','Local Redundancy','','')", port);
         StartGateway();
         using (var client = Register("7001"))
         {
@@ -209,6 +213,8 @@ public class AdminToolGatewayTests : IDisposable
             {
                 AdminToolUi.Select(form, "listViewGateList", 0);
                 AdminToolUi.Click(form, "buttonDisplay_Click");
+                // Another gateway picked after the display: the move still goes through the one holding the clients.
+                AdminToolUi.Select(form, "listViewGateList", 1);
                 AdminToolUi.Run(() => AdminToolUi.Get<ComboBox>(form, "comboGateWayIP").SelectedItem = "127.0.0.1");
                 AdminToolUi.Run(() => AdminToolUi.Get<ListView>(form, "listData").Items[0].Checked = true);
                 AdminToolUi.Click(form, "ButtonClientMove_Click");

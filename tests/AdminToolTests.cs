@@ -274,6 +274,11 @@ public class AdminToolTests : IDisposable
             AdminToolUi.ClickLater(main, "buttonTenantOut_Click");
             var export = AdminToolUi.Find<OutFileForm>();
             Assert.Equal("TenantRegForm", OutFileForm.DevOutTextFile);
+            // A folder that does not exist is told, not "Process OK".
+            AdminToolUi.SetText(export, "textOutFilePath", Path.Combine(dir, "missing"));
+            AdminToolUi.SetText(export, "textOutFileName", "tenants.txt");
+            AdminToolUi.Click(export, "ButtonRun_Click");
+            Assert.DoesNotContain("Process OK", Assert.Single(AdminToolUi.TakeMessages()));
             AdminToolUi.SetText(export, "textOutFilePath", dir);
             AdminToolUi.SetText(export, "textOutFileName", "tenants.txt");
             AdminToolUi.Click(export, "ButtonRun_Click");
@@ -376,6 +381,8 @@ public class AdminToolTests : IDisposable
         AdminToolUi.Exec("INSERT INTO TenantInfo (SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6)",
             "1", "T1", "127.0.0.11", "71", "Café", "", "2024-01-01 00:00:00");
         OutFileForm.DevOutTextFile = "TenantRegForm";
+        // An existing file, overwritten when the prompt is answered Yes.
+        File.WriteAllText(Path.Combine(dir, "out.txt"), "old\r\n");
         var form = AdminToolUi.Open<OutFileForm>();
         try
         {

@@ -41,6 +41,7 @@ namespace CmGatewayManager
         private TextBox textClientIP;
         private ComboBox comboBox_CMIP;
         private int CheckCount = 0;
+        private int DisplayNumber = 0;
         private TextBox textBoxClientID;
         private Button button2;
         private Label label6;
@@ -159,6 +160,8 @@ namespace CmGatewayManager
             try
             {
                 listData.Items.Clear();
+                // Clearing raises no ItemChecked, so the count is taken again here.
+                listData_ItemChecked(listData, null);
                 comboBox_CMIP.Items.Clear();
                 // The blank first entry lets the user clear the CM IP condition;
                 // buttonCondition_Click turns it into "".
@@ -166,6 +169,8 @@ namespace CmGatewayManager
                 // The row index comes from the hidden textBackupNumber. With no gateway selected,
                 // parsing fails and both lists stay cleared.
                 int i = int.Parse(textBackupNumber.Text);
+                // The move sends to the gateway whose clients are shown.
+                DisplayNumber = i;
                 string GatewayIP = listViewGateList.Items[i].SubItems[1].Text.ToString();
                 string GatewayPort = listViewGateList.Items[i].SubItems[5].Text.ToString();
 
@@ -233,7 +238,7 @@ namespace CmGatewayManager
         private void listViewGateList_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
         {
             // This stores the index of the last item whose selection changed, including
-            // deselection, which is the index the detail view and the move read.
+            // deselection, which is the index the detail view reads.
             textBackupNumber.Text = e.ItemIndex.ToString();
         }
 
@@ -303,7 +308,7 @@ namespace CmGatewayManager
                 return;
             }
 
-            int ConnectNumber = int.Parse(textBackupNumber.Text);
+            int ConnectNumber = DisplayNumber;
             string GatewayIP = listViewGateList.Items[ConnectNumber].SubItems[1].Text.ToString();
             string GatewayToPort = listViewGateList.Items[ConnectNumber].SubItems[5].Text.ToString();
             string GateyayTo = comboGateWayIP.SelectedItem.ToString();
@@ -329,6 +334,8 @@ namespace CmGatewayManager
             }
 
             ButtonClientMove.Enabled = false;
+            buttonDisplay.Enabled = false;
+            buttonCondition.Enabled = false;
             try
             {
                 int SelectCount = 0;
@@ -357,18 +364,21 @@ namespace CmGatewayManager
                             }
                         }
 
-                        // GatewayIP and GatewayToPort belong to the source gateway selected in the
-                        // gateway list. Despite its name, GatewayToPort is the source's port.
+                        // GatewayIP and GatewayToPort belong to the source gateway, the one whose
+                        // clients are displayed. Despite its name, GatewayToPort is the source's port.
                         SqlDataBase.IP_DbSelect(ref SQL, GatewayIP, GatewayToPort);
                     }
                     // The progress shows checked/sent, for example "12/3". DoEvents repaints the
-                    // form during a long loop while the move button stays disabled.
+                    // form during a long loop while the move, display and condition buttons stay
+                    // disabled, so the list is not refilled under the loop.
                     textBoxSelectCount.Text = CheckCount.ToString("##,###,###") + "/" + SelectCount.ToString("##,###,###");
                     Application.DoEvents();
                 }
             }
             catch { }
             ButtonClientMove.Enabled = true;
+            buttonDisplay.Enabled = true;
+            buttonCondition.Enabled = true;
 
 
         }

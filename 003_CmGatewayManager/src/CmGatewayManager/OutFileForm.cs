@@ -43,16 +43,16 @@ namespace CmGatewayManager
             this.InitializeComponent();
         }
 
-        private void OutTextFileTenant()
+        private bool OutTextFileTenant()
         {
             // The folder and file name are joined with a single backslash, so the folder text
             // should not end in one.
             string str = this.textOutFilePath.Text + "\\" + this.textOutFileName.Text;
-            // This only asks for confirmation. The stream below opens with FileMode.Append, so an
-            // existing file keeps its content and the new rows follow it.
+            // This only asks for confirmation. The stream below opens with FileMode.Create, so an
+            // existing file is overwritten.
             if (System.IO.File.Exists(str) && MessageBox.Show("'Yes' File Over Write.\r\rContinue? ▶▶ ", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question).ToString() != "Yes")
             {
-                return;
+                return true;
             }
             try
             {
@@ -67,7 +67,7 @@ namespace CmGatewayManager
                 // If the select fails, no file is created or touched and no message is shown.
                 if (selectStruct.Succed)
                 {
-                    using (System.IO.FileStream fileStream = new System.IO.FileStream(str, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 8, System.IO.FileOptions.Asynchronous))
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(str, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 8, System.IO.FileOptions.Asynchronous))
                     {
                         string str2 = "";
                         for (int i = 0; i < selectStruct.ResultSQL.Count; i++)
@@ -92,9 +92,12 @@ namespace CmGatewayManager
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                MessageBox.Show(exception.Message);
+                return false;
             }
+            return true;
         }
 
         private void OutFileForm_Load(object sender, EventArgs e)
@@ -111,9 +114,8 @@ namespace CmGatewayManager
         }
 
         /// <summary>
-        /// Validates the inputs and then runs the export synchronously on the UI thread. "Process
-        /// OK" is shown whether or not the export succeeded, because OutTextFileTenant swallows its
-        /// exceptions.
+        /// Validates the inputs and then runs the export synchronously on the UI thread. A failed
+        /// export shows its error in place of "Process OK".
         /// </summary>
         private void ButtonRun_Click(object sender, EventArgs e)
         {
@@ -131,11 +133,15 @@ namespace CmGatewayManager
             // message box closes.
             this.ButtonRun.Enabled = false;
             this.ButtonExit.Enabled = false;
+            bool flag = true;
             if (CmGatewayManager.OutFileForm.DevOutTextFile == "TenantRegForm")
             {
-                this.OutTextFileTenant();
+                flag = this.OutTextFileTenant();
             }
-            MessageBox.Show("Process OK");
+            if (flag)
+            {
+                MessageBox.Show("Process OK");
+            }
             this.ButtonExit.Enabled = true;
             this.ButtonRun.Enabled = true;
         }
