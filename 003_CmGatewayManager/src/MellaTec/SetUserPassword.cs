@@ -72,6 +72,7 @@ namespace MellaTec
             SqlDataBase.SelectStruct SQL;
 
             bool IsUpdate = false;
+            bool IsSaved = true;
             int index = -1;
 
             string SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
@@ -91,7 +92,8 @@ namespace MellaTec
                     {
                         if (SQL.ResultSQL[i][1].ToString() != this.UserList.Items[index].SubItems[1].Text)
                         {
-                         if (!UpdatePassword(SQL.ResultSQL[i][0].ToString(), this.UserList.Items[index].SubItems[1].Text)) return false;
+                         // A failed update ends the save; the ones before it still reach the gateway below.
+                         if (!UpdatePassword(SQL.ResultSQL[i][0].ToString(), this.UserList.Items[index].SubItems[1].Text)) { IsSaved = false; break; }
 
                          IsUpdate = true;
                         }
@@ -111,9 +113,10 @@ namespace MellaTec
                 SqlDataBase.SelectStruct SQL1 = new SqlDataBase.SelectStruct();
                 SQL1.SQLString = "Select Update All List";
                 SqlDataBase.IP_DbSelect(ref SQL1, LocalGateIP, LocalGatePort);
+                if (!SQL1.Succed) MessageBox.Show("Gateway Update All List fail !!!!");
             }
 
-            return true;
+            return IsSaved;
         }
 
 
@@ -164,6 +167,7 @@ namespace MellaTec
             }
             catch
             {
+                MessageBox.Show("Fail Data Select");
             }
         }
 
