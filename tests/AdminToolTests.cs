@@ -83,7 +83,9 @@ public class AdminToolTests : IDisposable
                 AdminToolUi.Click(form, "buttonListToSelect_Click");
             }
             Assert.Equal(new[] { "127.0.0.11|CM A", "127.0.0.12|CM B" }, AdminToolUi.Rows(form, "listCM"));
+            // A second >> with no new pick takes nothing more out.
             AdminToolUi.Select(form, "listCM", 0);
+            AdminToolUi.Click(form, "buttonSelectToList_Click");
             AdminToolUi.Click(form, "buttonSelectToList_Click");
             Assert.Equal(new[] { "127.0.0.12|CM B" }, AdminToolUi.Rows(form, "listCM"));
 
@@ -188,6 +190,7 @@ public class AdminToolTests : IDisposable
         var form = AdminToolUi.Open<DBSyncForm>();
         try
         {
+            AdminToolUi.Click(form, "ButtonDelete_Click");
             AdminToolUi.Click(form, "ButtonSave_Click");
             AdminToolUi.Run(() => AdminToolUi.Get<ComboBox>(form, "comboGateWayIP").SelectedIndex = 0);
             Assert.Equal("GW one", AdminToolUi.Get<TextBox>(form, "textGateName").Text);
@@ -197,7 +200,7 @@ public class AdminToolTests : IDisposable
             AdminToolUi.Run(() => AdminToolUi.Get<ComboBox>(form, "comboBoxDBTablename").SelectedItem = "UserListPassword");
             Assert.Equal("users", AdminToolUi.Get<TextBox>(form, "textSyncMemo").Text);
             AdminToolUi.Click(form, "ButtonSave_Click");
-            Assert.Equal(new[] { "Local GateWay IP is No Select No Save !!", "Cyclic Time(S) is No Select No Save !!", "DB Table Name is No Select No Save !!", "Sync GateWay IP is Space !!" },
+            Assert.Equal(new[] { "delete DBSync Data No Match ", "Local GateWay IP is No Select No Save !!", "Cyclic Time(S) is No Select No Save !!", "DB Table Name is No Select No Save !!", "Sync GateWay IP is Space !!" },
                 AdminToolUi.TakeMessages());
 
             AdminToolUi.SetText(form, "textBoxBackupIP", "127.0.0.2");
@@ -271,6 +274,11 @@ public class AdminToolTests : IDisposable
             AdminToolUi.ClickLater(main, "buttonTenantOut_Click");
             var export = AdminToolUi.Find<OutFileForm>();
             Assert.Equal("TenantRegForm", OutFileForm.DevOutTextFile);
+            // A folder that does not exist is told, not "Process OK".
+            AdminToolUi.SetText(export, "textOutFilePath", Path.Combine(dir, "missing"));
+            AdminToolUi.SetText(export, "textOutFileName", "tenants.txt");
+            AdminToolUi.Click(export, "ButtonRun_Click");
+            Assert.DoesNotContain("Process OK", Assert.Single(AdminToolUi.TakeMessages()));
             AdminToolUi.SetText(export, "textOutFilePath", dir);
             AdminToolUi.SetText(export, "textOutFileName", "tenants.txt");
             AdminToolUi.Click(export, "ButtonRun_Click");
@@ -312,12 +320,46 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
+    public void Rule_SaveThatWritesNothingSaysSoAndKeepsTheGatewayRow()
+    {
+        AdminToolUi.Exec("DROP TABLE Cminfo");
+        AdminToolUi.Exec("DROP TABLE SyncTableName");
+        AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp,GwPort,LogFilePath,logLevel,LogFileSize,LOGPolicyDay) VALUES ('127.0.0.1','8080',@p0,'Debug','100','7')", dir);
+        AdminToolUi.Exec("CREATE TRIGGER insert_fails BEFORE INSERT ON CmGatewayInfo BEGIN SELECT RAISE(FAIL, 'disk full'); END");
+        var cm = AdminToolUi.Open<CmReg>();
+        var table = AdminToolUi.Open<TableNameForm>();
+        var gateway = AdminToolUi.Open<GatewayRegForm>();
+        try
+        {
+            AdminToolUi.SetText(cm, "textCmIP", "127.0.0.1");
+            AdminToolUi.SetText(cm, "textPort", "5001");
+            AdminToolUi.Click(cm, "ButtonSave_Click");
+            AdminToolUi.SetText(table, "textTableName", "TenantInfo");
+            AdminToolUi.Click(table, "ButtonSave_Click");
+            AdminToolUi.Click(gateway, "ButtonSave_Click");
+            Assert.Equal(new[] { "save CM IP Fail ", "save SyncTableName Fail ", "Gateway Insert Fail ReTry Again" }, AdminToolUi.TakeMessages());
+        }
+        finally
+        {
+            AdminToolUi.Close(cm);
+            AdminToolUi.Close(table);
+            AdminToolUi.Close(gateway);
+        }
+        Assert.Equal(new[] { "127.0.0.1|8080" }, AdminToolUi.Query("Select CmgateIp,GwPort from CmGatewayInfo"));
+    }
+
+    [Fact]
     public void Rule_OldClientIPPolicyGainsRelayColumnsKeepingItsRows()
     {
         AdminToolUi.Exec("DROP TABLE ClientIPPolicy");
         AdminToolUi.Exec("CREATE TABLE ClientIPPolicy (CmgateIp varchar(100) NOT NULL, BackupIP varchar(100), BackupPort varchar(100), RedundancyDEV varchar(100), LastChangeTime varchar(20), PRIMARY KEY (CmgateIp, BackupIP, BackupPort))");
         AdminToolUi.Exec("INSERT INTO ClientIPPolicy VALUES (@p0, @p1, @p2, @p3, @p4)", "127.0.0.1", "127.0.0.2", "8082", "Geo Redundancy", "2024-01-01 00:00:00");
         AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp) VALUES ('127.0.0.1')");
+        // A backup table left from an earlier run that cannot take the copy: the rows stay where they are.
+        AdminToolUi.Exec("CREATE TABLE ClientIPPolicy1 (CmgateIp varchar(100))");
+        AdminToolUi.Close(AdminToolUi.Open<ClientPolicyForm>());
+        Assert.Single(AdminToolUi.Query("Select BackupIP from ClientIPPolicy"));
+        AdminToolUi.Exec("DROP TABLE ClientIPPolicy1");
 
         var form = AdminToolUi.Open<ClientPolicyForm>();
         try
@@ -339,6 +381,8 @@ public class AdminToolTests : IDisposable
         AdminToolUi.Exec("INSERT INTO TenantInfo (SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6)",
             "1", "T1", "127.0.0.11", "71", "Café", "", "2024-01-01 00:00:00");
         OutFileForm.DevOutTextFile = "TenantRegForm";
+        // An existing file, overwritten when the prompt is answered Yes.
+        File.WriteAllText(Path.Combine(dir, "out.txt"), "old\r\n");
         var form = AdminToolUi.Open<OutFileForm>();
         try
         {
