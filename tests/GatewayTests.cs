@@ -132,8 +132,13 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         }
     }
 
+    static string CallId(string json)
+    {
+        return (string)Newtonsoft.Json.Linq.JObject.Parse(json)["CallID"];
+    }
+
     [Fact]
-    public void G6_FaultOfARequest_ReachesTheDeviceThatAskedOnly()
+    public void G6_FaultAndTransferResponseOfARequest_ReachTheDeviceThatAskedOnly()
     {
         using (var a = gw.Monitored("1071"))
         using (var b = gw.Monitored("1072"))
@@ -141,6 +146,14 @@ public class GatewayTests : IClassFixture<GatewayFixture>
             b.Send("{\"Name\":\"RCCEntity.HoldCall\",\"CallID\":\"999\",\"DeviceID\":\"1072\"}");
             Assert.Contains("999", b.NextEntity("FaultResponse"));
             Assert.Throws<TimeoutException>(() => a.Next(m => m.Item2.Contains("FaultResponse"), 2));
+
+            b.Send("{\"Name\":\"RCCEntity.MakeCall\",\"CallingDevice\":\"1072\",\"CalledDirectoryNumber\":\"1073\"}");
+            string held = CallId(b.NextEntity("MakeCallResponse"));
+            b.Send("{\"Name\":\"RCCEntity.ConsultationCall\",\"CallID\":\"" + held + "\",\"DeviceID\":\"1072\",\"ConsultedDevice\":\"1074\"}");
+            string active = CallId(b.NextEntity("ConsultationCallResponse"));
+            b.Send("{\"Name\":\"RCCEntity.TransferCall\",\"HeldCallID\":\"" + held + "\",\"HeldDeviceID\":\"1072\",\"ActiveCallID\":\"" + active + "\",\"ActiveDeviceID\":\"1072\"}");
+            Assert.Contains("\"DeviceID\":\"1074\"", b.NextEntity("TransferCallResponse"));
+            Assert.Throws<TimeoutException>(() => a.Next(m => m.Item2.Contains("TransferCall"), 2));
         }
     }
 

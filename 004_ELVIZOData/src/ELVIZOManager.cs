@@ -250,7 +250,7 @@ namespace ELVIZOData
                 case "SetForwardingResponse": return process.SetForwardingResponse(element);
                 case "GetDoNotDisturbResponse": return process.GetDoNotDisturbResponse(element, device);
                 case "GetForwardingResponse": return process.GetForwardingResponse(element, device);
-                case "TransferCallResponse": return process.TransferCallResponseEvent(element);
+                case "TransferCallResponse": return process.TransferCallResponseEvent(element, device);
                 case "OriginatedEvent": return process.OriginatedEvent(element);
                 case "ServiceInitiatedEvent": return process.ServiceInitiatedEvent(element);
                 case "DeliveredEvent": return process.DeliveredEvent(element);

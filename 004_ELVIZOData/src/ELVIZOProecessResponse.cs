@@ -652,21 +652,21 @@ namespace ELVIZOData
             return ret;
         }
 
-        public bool TransferCallResponseEvent(XElement element)
+        public bool TransferCallResponseEvent(XElement element, string deviceId)
         {
             bool ret = false;
             try
             {
-                RCCEntity.ForwardingEvent evt = new RCCEntity.ForwardingEvent();
+                RCCEntity.TransferCallResponse evt = new RCCEntity.TransferCallResponse();
                 evt.Name = evt.GetType().ToString();
                 evt.DeviceID = element.Element(XNS_CSTA + "transferredCall").Element(XNS_CSTA + "deviceID").Value;
                 evt.CallID = element.Element(XNS_CSTA + "transferredCall").Element(XNS_CSTA + "callID").Value;
 
-                ret = SendMessageWithRefID(evt.MonitorCrossRefID, evt);
+                ret = SendMessageWithDeviceID(deviceId, evt);
             }
             catch (Exception ex)
             {
-                throw new InvalidOperationException("ForwardingEvent 파싱 오류", ex);
+                throw new InvalidOperationException("TransferCallResponse 파싱 오류", ex);
             }
             return ret;
         }

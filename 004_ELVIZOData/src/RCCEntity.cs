@@ -141,6 +141,12 @@ namespace RCCEntity
         public string DeviceID { get; set; }
     }
 
+    public class TransferCallResponse : EntityBase
+    {
+        public string CallID { get; set; }
+        public string DeviceID { get; set; }
+    }
+
     public class GetDoNotDisturbResponse : EntityBase
     {
         public string DoNotDisturbOn { get; set; }
@@ -318,9 +324,6 @@ namespace RCCEntity
         public string DoNotDisturbOn { get; set; }
     }
 
-    /// <summary>
-    /// Also used for the transfer call response, which fills only DeviceID and CallID.
-    /// </summary>
     public class ForwardingEvent : EntityBase
     {
         public string MonitorCrossRefID { get; set; }
