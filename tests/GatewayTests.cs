@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using ELVIZOData;
 using Xunit;
@@ -64,6 +65,16 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         var select = new SqlDataBase.SelectStruct { SQLString = sql };
         SqlDataBase.ChoiceDbSelect(ref select, SqlDataBase.DataBaseName);
         return select;
+    }
+
+    [Fact]
+    public void G1_KeepAliveIsSwitchedOnForTheCmConnection()
+    {
+        using (var cm = new TcpClient("127.0.0.1", gw.CmPort))
+        {
+            Assert.True(TcpKeepAliveHelper.SetKeepAliveValuesManaged(cm.Client, true, 30000, 5000));
+            Assert.NotEqual(0, (int)cm.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive));
+        }
     }
 
     [Fact]

@@ -87,7 +87,7 @@ namespace ELVIZOData
                 byte[] outArray = BitConverter.GetBytes(0);
 
                 // write SIO_VALS to Socket IOControl
-                socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.KeepAlive, on_off);
+                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, on_off);
                 socket.IOControl(IOControlCode.KeepAliveValues, inArray, outArray);
             }
             catch (SocketException se)
