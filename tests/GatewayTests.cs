@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using ELVIZOData;
 using Xunit;
 
@@ -233,14 +234,16 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         SqlDataBase.IP_DbSelect(ref none, "127.0.0.1", gw.Port.ToString());
         Assert.False(none.Succed);
 
-        GatewayDatabase.Exec("INSERT INTO UserListPassword (UserNumber, Password, LastChangeTime) VALUES ('1111', 'set by admin', '2026-01-01 00:00:00')");
+        // A row whose change time is in another form loads too, and the reload ends.
+        GatewayDatabase.Exec("INSERT INTO UserListPassword (UserNumber, Password, LastChangeTime) VALUES ('1111', 'set by admin', '2026-01-01 00:00:00'), ('1112', 'no time', '')");
         using (var client = new GatewayClient(gw.Port, "1012"))
         {
             var update = new SqlDataBase.SelectStruct { SQLString = "Select Update All List" };
-            SqlDataBase.IP_DbSelect(ref update, "127.0.0.1", gw.Port.ToString());
+            Assert.True(Task.Run(() => SqlDataBase.IP_DbSelect(ref update, "127.0.0.1", gw.Port.ToString())).Wait(20000));
             Assert.True(update.Succed);
             Assert.Equal("ALL_CLIENT_REG", client.Next(m => m.Item1 == "ALL_CLIENT_REG").Item2);
             Assert.Contains(Replication_DB.All_UserList.Cast<Replication_DB.UserList>(), u => u.DeviceID == "1111" && u.Password == "set by admin");
+            Assert.Contains(Replication_DB.All_UserList.Cast<Replication_DB.UserList>(), u => u.DeviceID == "1112" && u.Password == "no time");
         }
     }
 

@@ -113,7 +113,7 @@ namespace ELVIZOData
 
         public static void InitUserList()
         {
-            while (true)
+            for (int Retry = 0; Retry < 3; Retry++)
             {
                 try
                 {
@@ -131,7 +131,8 @@ namespace ELVIZOData
                             All_UserListData.DeviceID = QueryTable.ResultSQL[k][0].ToString();
                             All_UserListData.Password = QueryTable.ResultSQL[k][1].ToString();
                            
-                            All_UserListData.LastTime = DateTime.ParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null);
+                            // A change time in another form leaves DateTime.MinValue, so a backup gateway's copy counts as newer.
+                            DateTime.TryParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out All_UserListData.LastTime);
                             if (!All_UserList.Equals(All_UserListData.DeviceID))
                             {
                                 All_UserList.Add(All_UserListData);
