@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 
 using System.Threading;
 using System.Runtime.InteropServices;
@@ -133,7 +134,7 @@ namespace ELVIZOData
                            
                             // A change time in another form leaves DateTime.MinValue, so a backup gateway's copy counts as newer.
                             DateTime.TryParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out All_UserListData.LastTime);
-                            if (!All_UserList.Equals(All_UserListData.DeviceID))
+                            if (!All_UserList.Cast<Replication_DB.UserList>().Any(u => u.DeviceID == All_UserListData.DeviceID))
                             {
                                 All_UserList.Add(All_UserListData);
                             }

@@ -212,7 +212,7 @@ namespace ELVIZOData
                         TempTenant.CMPort = m_SelectStruct.ResultSQL[i][3].ToString();
                         TempTenant.CorporateName = m_SelectStruct.ResultSQL[i][2].ToString();
                         TempTenant.LastTime = DateTime.Now;
-                        int TempIndex = XMLMemoryPrefixList.IndexOf(TempTenant.TenantPrefixNumber);
+                        int TempIndex = XMLMemoryPrefixList.Cast<TenantPrefix>().ToList().FindIndex(t => t.TenantPrefixNumber == TempTenant.TenantPrefixNumber);
                         if (TempIndex >= 0)
                         {
                             XMLMemoryPrefixList[TempIndex] = TempTenant;
