@@ -200,10 +200,15 @@ namespace ELVIZOData
                                                         //S2:更新MDB _ LIST
                                                         NewAndUpdate(AuthAccount.AuthId.ToString(), AuthAccount.AuthPassword, PWDTime);
                                                     }
+                                                    else
+                                                    {
+                                                        SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CheckBackupGateway", "UPDATE Fail " + AuthAccount.AuthId, "");
+                                                    }
                                                 }
                                             }
-                                            catch
+                                            catch (Exception ep)
                                             {
+                                                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CheckBackupGateway", "UPDATE Fail " + AuthAccount.AuthId + " " + ep.Message, "");
                                             }
 
                                             //跳出FOR

@@ -607,8 +607,9 @@ namespace ELVIZOData
                             m_ELVIZOManager[Temp_Connect_User_State.CmIP].Get_ClientMessage(ID, "DEVICEID:" + Temp_Connect_User_State.UserID + "Check");
 
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            LOG.LogWrite(LogType.Fault, "Fail Send CM", "ID = " + ID_Split[0] + " Message = " + Message + " " + ex.Message, Temp_Connect_User_State.CmIP);
                         }
                     }
                 }
@@ -717,9 +718,9 @@ namespace ELVIZOData
                                     catch { }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
-
+                                LOG.LogWrite(LogType.Fault, "Fail Send CM", "ID = " + ID_Split[0] + " Message = " + Message + " " + ex.Message, Temp_Connect_User_State.CmIP);
                             }
 
                         }
