@@ -1580,6 +1580,7 @@ namespace ELVIZOData
                             di.Create();
 
                         FileStream OutputStream = File.Open(FirstFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                        OutputStream.Close();
                     }
 
 
@@ -1603,6 +1604,7 @@ namespace ELVIZOData
                                 di.Create();
 
                             FileStream OutputStream = File.Open(m_Log_Lib_Info.NowLogFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                            OutputStream.Close();
 
                             m_Log_Lib_Info.BuffSize = 0;
                             m_Log_Lib_Info.FileSize = 0;
