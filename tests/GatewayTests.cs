@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using ELVIZOData;
 using Xunit;
 
@@ -64,6 +66,16 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         var select = new SqlDataBase.SelectStruct { SQLString = sql };
         SqlDataBase.ChoiceDbSelect(ref select, SqlDataBase.DataBaseName);
         return select;
+    }
+
+    [Fact]
+    public void G1_KeepAliveIsSwitchedOnForTheCmConnection()
+    {
+        using (var cm = new TcpClient("127.0.0.1", gw.CmPort))
+        {
+            Assert.True(TcpKeepAliveHelper.SetKeepAliveValuesManaged(cm.Client, true, 30000, 5000));
+            Assert.NotEqual(0, (int)cm.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive));
+        }
     }
 
     [Fact]
@@ -132,8 +144,13 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         }
     }
 
+    static string CallId(string json)
+    {
+        return (string)Newtonsoft.Json.Linq.JObject.Parse(json)["CallID"];
+    }
+
     [Fact]
-    public void G6_FaultOfARequest_ReachesTheDeviceThatAskedOnly()
+    public void G6_FaultAndTransferResponseOfARequest_ReachTheDeviceThatAskedOnly()
     {
         using (var a = gw.Monitored("1071"))
         using (var b = gw.Monitored("1072"))
@@ -141,6 +158,14 @@ public class GatewayTests : IClassFixture<GatewayFixture>
             b.Send("{\"Name\":\"RCCEntity.HoldCall\",\"CallID\":\"999\",\"DeviceID\":\"1072\"}");
             Assert.Contains("999", b.NextEntity("FaultResponse"));
             Assert.Throws<TimeoutException>(() => a.Next(m => m.Item2.Contains("FaultResponse"), 2));
+
+            b.Send("{\"Name\":\"RCCEntity.MakeCall\",\"CallingDevice\":\"1072\",\"CalledDirectoryNumber\":\"1073\"}");
+            string held = CallId(b.NextEntity("MakeCallResponse"));
+            b.Send("{\"Name\":\"RCCEntity.ConsultationCall\",\"CallID\":\"" + held + "\",\"DeviceID\":\"1072\",\"ConsultedDevice\":\"1074\"}");
+            string active = CallId(b.NextEntity("ConsultationCallResponse"));
+            b.Send("{\"Name\":\"RCCEntity.TransferCall\",\"HeldCallID\":\"" + held + "\",\"HeldDeviceID\":\"1072\",\"ActiveCallID\":\"" + active + "\",\"ActiveDeviceID\":\"1072\"}");
+            Assert.Contains("\"DeviceID\":\"1074\"", b.NextEntity("TransferCallResponse"));
+            Assert.Throws<TimeoutException>(() => a.Next(m => m.Item2.Contains("TransferCall"), 2));
         }
     }
 
@@ -209,14 +234,16 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         SqlDataBase.IP_DbSelect(ref none, "127.0.0.1", gw.Port.ToString());
         Assert.False(none.Succed);
 
-        GatewayDatabase.Exec("INSERT INTO UserListPassword (UserNumber, Password, LastChangeTime) VALUES ('1111', 'set by admin', '2026-01-01 00:00:00')");
+        // A row whose change time is in another form loads too, and the reload ends.
+        GatewayDatabase.Exec("INSERT INTO UserListPassword (UserNumber, Password, LastChangeTime) VALUES ('1111', 'set by admin', '2026-01-01 00:00:00'), ('1112', 'no time', '')");
         using (var client = new GatewayClient(gw.Port, "1012"))
         {
             var update = new SqlDataBase.SelectStruct { SQLString = "Select Update All List" };
-            SqlDataBase.IP_DbSelect(ref update, "127.0.0.1", gw.Port.ToString());
+            Assert.True(Task.Run(() => SqlDataBase.IP_DbSelect(ref update, "127.0.0.1", gw.Port.ToString())).Wait(20000));
             Assert.True(update.Succed);
             Assert.Equal("ALL_CLIENT_REG", client.Next(m => m.Item1 == "ALL_CLIENT_REG").Item2);
             Assert.Contains(Replication_DB.All_UserList.Cast<Replication_DB.UserList>(), u => u.DeviceID == "1111" && u.Password == "set by admin");
+            Assert.Contains(Replication_DB.All_UserList.Cast<Replication_DB.UserList>(), u => u.DeviceID == "1112" && u.Password == "no time");
         }
     }
 

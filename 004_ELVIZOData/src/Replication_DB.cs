@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 
 using System.Threading;
 using System.Runtime.InteropServices;
@@ -113,7 +114,7 @@ namespace ELVIZOData
 
         public static void InitUserList()
         {
-            while (true)
+            for (int Retry = 0; Retry < 3; Retry++)
             {
                 try
                 {
@@ -131,8 +132,9 @@ namespace ELVIZOData
                             All_UserListData.DeviceID = QueryTable.ResultSQL[k][0].ToString();
                             All_UserListData.Password = QueryTable.ResultSQL[k][1].ToString();
                            
-                            All_UserListData.LastTime = DateTime.ParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null);
-                            if (!All_UserList.Equals(All_UserListData.DeviceID))
+                            // A change time in another form leaves DateTime.MinValue, so a backup gateway's copy counts as newer.
+                            DateTime.TryParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out All_UserListData.LastTime);
+                            if (!All_UserList.Cast<Replication_DB.UserList>().Any(u => u.DeviceID == All_UserListData.DeviceID))
                             {
                                 All_UserList.Add(All_UserListData);
                             }
@@ -198,10 +200,15 @@ namespace ELVIZOData
                                                         //S2:更新MDB _ LIST
                                                         NewAndUpdate(AuthAccount.AuthId.ToString(), AuthAccount.AuthPassword, PWDTime);
                                                     }
+                                                    else
+                                                    {
+                                                        SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CheckBackupGateway", "UPDATE Fail " + AuthAccount.AuthId, "");
+                                                    }
                                                 }
                                             }
-                                            catch
+                                            catch (Exception ep)
                                             {
+                                                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "CheckBackupGateway", "UPDATE Fail " + AuthAccount.AuthId + " " + ep.Message, "");
                                             }
 
                                             //跳出FOR

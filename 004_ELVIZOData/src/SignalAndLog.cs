@@ -212,7 +212,7 @@ namespace ELVIZOData
                         TempTenant.CMPort = m_SelectStruct.ResultSQL[i][3].ToString();
                         TempTenant.CorporateName = m_SelectStruct.ResultSQL[i][2].ToString();
                         TempTenant.LastTime = DateTime.Now;
-                        int TempIndex = XMLMemoryPrefixList.IndexOf(TempTenant.TenantPrefixNumber);
+                        int TempIndex = XMLMemoryPrefixList.Cast<TenantPrefix>().ToList().FindIndex(t => t.TenantPrefixNumber == TempTenant.TenantPrefixNumber);
                         if (TempIndex >= 0)
                         {
                             XMLMemoryPrefixList[TempIndex] = TempTenant;
@@ -607,8 +607,9 @@ namespace ELVIZOData
                             m_ELVIZOManager[Temp_Connect_User_State.CmIP].Get_ClientMessage(ID, "DEVICEID:" + Temp_Connect_User_State.UserID + "Check");
 
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            LOG.LogWrite(LogType.Fault, "Fail Send CM", "ID = " + ID_Split[0] + " Message = " + Message + " " + ex.Message, Temp_Connect_User_State.CmIP);
                         }
                     }
                 }
@@ -717,9 +718,9 @@ namespace ELVIZOData
                                     catch { }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
-
+                                LOG.LogWrite(LogType.Fault, "Fail Send CM", "ID = " + ID_Split[0] + " Message = " + Message + " " + ex.Message, Temp_Connect_User_State.CmIP);
                             }
 
                         }
@@ -1579,6 +1580,7 @@ namespace ELVIZOData
                             di.Create();
 
                         FileStream OutputStream = File.Open(FirstFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                        OutputStream.Close();
                     }
 
 
@@ -1602,6 +1604,7 @@ namespace ELVIZOData
                                 di.Create();
 
                             FileStream OutputStream = File.Open(m_Log_Lib_Info.NowLogFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                            OutputStream.Close();
 
                             m_Log_Lib_Info.BuffSize = 0;
                             m_Log_Lib_Info.FileSize = 0;
