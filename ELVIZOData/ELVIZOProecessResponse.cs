@@ -757,7 +757,7 @@ namespace ELVIZOData
             // rather than with null.
             if (!idDevice.Equals(default(KeyValuePair<string, DeviceInfo>)))
             {
-                ret = SendEventAndResponse(idDevice.Key.ToString(), entity);
+                ret = SendEventAndResponse(idDevice.Key, entity);
                 return ret;
             }
 
@@ -775,7 +775,7 @@ namespace ELVIZOData
             var idDevice = Devices.Items.FirstOrDefault(i => i.Key == deviceId);
             if (!idDevice.Equals(default(KeyValuePair<string, DeviceInfo>)))
             {
-                ret = SendEventAndResponse(idDevice.Key.ToString(), entity);
+                ret = SendEventAndResponse(idDevice.Key, entity);
             }
             return ret;
         }

@@ -165,34 +165,34 @@ namespace ELVIZOData
                         if (BackupDB.Succed)
                         {
                             bool UserFindFlag = false;
-                            for (int BDB = 0; BDB < BackupDB.ResultSQL.Count; BDB++)
+                            for (int BackupRow = 0; BackupRow < BackupDB.ResultSQL.Count; BackupRow++)
                             {
                                 UserFindFlag = false;
                                 //找UserID找是否有此項目
-                                for (int All = 0; All < Replication_DB.All_UserList.Count; All++)
+                                for (int UserIndex = 0; UserIndex < Replication_DB.All_UserList.Count; UserIndex++)
                                 {
-                                    Replication_DB.UserList All_UserListData = (Replication_DB.UserList)Replication_DB.All_UserList[All];
-                                    if (All_UserListData.DeviceID == BackupDB.ResultSQL[BDB][0].ToString())
+                                    Replication_DB.UserList All_UserListData = (Replication_DB.UserList)Replication_DB.All_UserList[UserIndex];
+                                    if (All_UserListData.DeviceID == BackupDB.ResultSQL[BackupRow][0])
                                     {
                                         UserFindFlag = true;
                                         //確定是否要更新
-                                        if (All_UserListData.Password != BackupDB.ResultSQL[BDB][1].ToString())
+                                        if (All_UserListData.Password != BackupDB.ResultSQL[BackupRow][1])
                                         {
                                             //應該不會有空白著情形
                                             //取得Auth字串
-                                            string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "YOUR_CRYPT_KEY");
-                                            string testOl = "DEVICEID:" + BackupDB.ResultSQL[BDB][0].ToString() + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BDB][0].ToString() + "|" + AuthPWD;
-                                            SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref testOl);
+                                            string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BackupRow][1], "YOUR_CRYPT_KEY");
+                                            string AuthMessage = "DEVICEID:" + BackupDB.ResultSQL[BackupRow][0] + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BackupRow][0] + "|" + AuthPWD;
+                                            SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref AuthMessage);
                                             try
                                             {
-                                                DateTime PWDTime = DateTime.ParseExact(BackupDB.ResultSQL[BDB][2].ToString(), "yyyy-MM-dd HH:mm:ss", null);
+                                                DateTime PWDTime = DateTime.ParseExact(BackupDB.ResultSQL[BackupRow][2], "yyyy-MM-dd HH:mm:ss", null);
                                                 if (All_UserListData.LastTime < PWDTime)
                                                 {
                                                     //S1:變更SDB
                                                     SqlDataBase.DMLStruct UpdateUserListPWD = new SqlDataBase.DMLStruct();
                                                     UpdateUserListPWD.SQLString = "UPDATE [UserListPassword] SET ";
-                                                    UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[Password]='" + BackupDB.ResultSQL[BDB][1].ToString().Replace("'", "''") + "',";
-                                                    UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[LastChangeTime] ='" + BackupDB.ResultSQL[BDB][2].ToString().Replace("'", "''") + "' where [UserNumber]='"
+                                                    UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[Password]='" + BackupDB.ResultSQL[BackupRow][1].Replace("'", "''") + "',";
+                                                    UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[LastChangeTime] ='" + BackupDB.ResultSQL[BackupRow][2].Replace("'", "''") + "' where [UserNumber]='"
                                                         + AuthAccount.AuthId.ToString().Replace("'", "''") + "'";
                                                     SqlDataBase.ChoiceDbDML(ref UpdateUserListPWD, SqlDataBase.DataBaseName);
                                                     if (UpdateUserListPWD.Succed)
@@ -220,15 +220,15 @@ namespace ELVIZOData
                                 //DB UserList 沒有找到user
                                 if (!UserFindFlag)
                                 {
-                                    bool AuthReplay = false;
+                                    bool authFirstRegistry;
 
                                     //應該不會有空白著情形
                                     //取得Auth字串
-                                    string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BDB][1].ToString(), "YOUR_CRYPT_KEY");
+                                    string AuthPWD = CryptManager.Instance.Encrypt(BackupDB.ResultSQL[BackupRow][1], "YOUR_CRYPT_KEY");
 
-                                    string testOl = "DEVICEID:" + BackupDB.ResultSQL[BDB][0].ToString() + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BDB][0].ToString() + "|" + AuthPWD;
-                                    SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref testOl);
-                                    if (SignalAndLog.AuthInfo.CheckAuthAccount(AuthAccount, out AuthReplay))
+                                    string AuthMessage = "DEVICEID:" + BackupDB.ResultSQL[BackupRow][0] + ",RCCVVERSION:R1.0.21,AUTH:" + BackupDB.ResultSQL[BackupRow][0] + "|" + AuthPWD;
+                                    SignalAndLog.AuthInfo AuthAccount = new SignalAndLog.AuthInfo(ref AuthMessage);
+                                    if (SignalAndLog.AuthInfo.CheckAuthAccount(AuthAccount, out authFirstRegistry))
                                     {
                                         //不用做事
                                     }

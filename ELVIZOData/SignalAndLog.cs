@@ -60,17 +60,17 @@ namespace ELVIZOData
             ReturnTemp.GeoBackUpIP = new ArrayList();
             ReturnTemp.GeoBackUpPort = new ArrayList();
 
-            string InsertString = "Select CmgateIp,VcIP,VcPort  from ClientIpPolicy_VC_IP  where CmgateIp='" + SqlText(GatewayIP) + "' order by CmgateIp " ;
+            string SelectString = "Select CmgateIp,VcIP,VcPort  from ClientIpPolicy_VC_IP  where CmgateIp='" + SqlText(GatewayIP) + "' order by CmgateIp " ;
 
             SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
-            m_SelectStruct.SQLString = InsertString;
+            m_SelectStruct.SQLString = SelectString;
             SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
             if (m_SelectStruct.Succed)
             {
                 try
                 {
-                    ReturnTemp.VcPbxIP = m_SelectStruct.ResultSQL[0][1].ToString();
-                    ReturnTemp.VcPbxPort = m_SelectStruct.ResultSQL[0][2].ToString();
+                    ReturnTemp.VcPbxIP = m_SelectStruct.ResultSQL[0][1];
+                    ReturnTemp.VcPbxPort = m_SelectStruct.ResultSQL[0][2];
                     ReturnTemp.LastTime = DateTime.Now;
                     ReturnTemp.Sendstring = "VcPbxIP=" + ReturnTemp.VcPbxIP + ";" + ReturnTemp.VcPbxPort + "\x02";
                 }
@@ -84,9 +84,9 @@ namespace ELVIZOData
                 LOG.LogWrite(LogType.Fault, "ClientPolicy", "Data Not Found 'VC IP'", "");
             }
 
-            InsertString = "Select CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime  from ClientIPPolicy  where CmgateIp='" + SqlText(GatewayIP) + "' order by CmgateIp ";
+            SelectString = "Select CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime  from ClientIPPolicy  where CmgateIp='" + SqlText(GatewayIP) + "' order by CmgateIp ";
             m_SelectStruct = new SqlDataBase.SelectStruct();
-            m_SelectStruct.SQLString = InsertString;
+            m_SelectStruct.SQLString = SelectString;
             SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
             if (m_SelectStruct.Succed)
             {
@@ -100,34 +100,34 @@ namespace ELVIZOData
                         // "Geo Redundancy" or "Local Redundancy"
                         //Relay IP
 
-                        if (m_SelectStruct.ResultSQL[i][3].ToString() == "Geo Redundancy")
+                        if (m_SelectStruct.ResultSQL[i][3] == "Geo Redundancy")
                         {
-                            if ((m_SelectStruct.ResultSQL[i][4].ToString() != "") && (m_SelectStruct.ResultSQL[i][5].ToString() != ""))
+                            if ((m_SelectStruct.ResultSQL[i][4] != "") && (m_SelectStruct.ResultSQL[i][5] != ""))
                             {
-                                ReturnTemp.GeoBackUpIP.Add(m_SelectStruct.ResultSQL[i][4].ToString());
-                                ReturnTemp.GeoBackUpPort.Add(m_SelectStruct.ResultSQL[i][5].ToString());
-                                ReturnTemp.Sendstring += "GeoBackUpIP=" + m_SelectStruct.ResultSQL[i][4].ToString() + ";" + m_SelectStruct.ResultSQL[i][5].ToString() + "\x02";
+                                ReturnTemp.GeoBackUpIP.Add(m_SelectStruct.ResultSQL[i][4]);
+                                ReturnTemp.GeoBackUpPort.Add(m_SelectStruct.ResultSQL[i][5]);
+                                ReturnTemp.Sendstring += "GeoBackUpIP=" + m_SelectStruct.ResultSQL[i][4] + ";" + m_SelectStruct.ResultSQL[i][5] + "\x02";
                             }
                             else
                             {
-                                ReturnTemp.GeoBackUpIP.Add(m_SelectStruct.ResultSQL[i][1].ToString());
-                                ReturnTemp.GeoBackUpPort.Add(m_SelectStruct.ResultSQL[i][2].ToString());
-                                ReturnTemp.Sendstring += "GeoBackUpIP=" + m_SelectStruct.ResultSQL[i][1].ToString() + ";" + m_SelectStruct.ResultSQL[i][2].ToString() + "\x02";
+                                ReturnTemp.GeoBackUpIP.Add(m_SelectStruct.ResultSQL[i][1]);
+                                ReturnTemp.GeoBackUpPort.Add(m_SelectStruct.ResultSQL[i][2]);
+                                ReturnTemp.Sendstring += "GeoBackUpIP=" + m_SelectStruct.ResultSQL[i][1] + ";" + m_SelectStruct.ResultSQL[i][2] + "\x02";
                             }
                         }
-                        if (m_SelectStruct.ResultSQL[i][3].ToString() == "Local Redundancy")
+                        if (m_SelectStruct.ResultSQL[i][3] == "Local Redundancy")
                         {
-                            if ((m_SelectStruct.ResultSQL[i][4].ToString() != "") && (m_SelectStruct.ResultSQL[i][5].ToString() != ""))
+                            if ((m_SelectStruct.ResultSQL[i][4] != "") && (m_SelectStruct.ResultSQL[i][5] != ""))
                             {
-                                ReturnTemp.BackUpIP.Add(m_SelectStruct.ResultSQL[i][4].ToString());
-                                ReturnTemp.BackUpPort.Add(m_SelectStruct.ResultSQL[i][5].ToString());
-                                ReturnTemp.Sendstring += "BackIP=" + m_SelectStruct.ResultSQL[i][4].ToString() + ";" + m_SelectStruct.ResultSQL[i][5].ToString() + "\x02";
+                                ReturnTemp.BackUpIP.Add(m_SelectStruct.ResultSQL[i][4]);
+                                ReturnTemp.BackUpPort.Add(m_SelectStruct.ResultSQL[i][5]);
+                                ReturnTemp.Sendstring += "BackIP=" + m_SelectStruct.ResultSQL[i][4] + ";" + m_SelectStruct.ResultSQL[i][5] + "\x02";
                             }
                             else
                             {
-                                ReturnTemp.BackUpIP.Add(m_SelectStruct.ResultSQL[i][1].ToString());
-                                ReturnTemp.BackUpPort.Add(m_SelectStruct.ResultSQL[i][2].ToString());
-                                ReturnTemp.Sendstring += "BackIP=" + m_SelectStruct.ResultSQL[i][1].ToString() + ";" + m_SelectStruct.ResultSQL[i][2].ToString() + "\x02";
+                                ReturnTemp.BackUpIP.Add(m_SelectStruct.ResultSQL[i][1]);
+                                ReturnTemp.BackUpPort.Add(m_SelectStruct.ResultSQL[i][2]);
+                                ReturnTemp.Sendstring += "BackIP=" + m_SelectStruct.ResultSQL[i][1] + ";" + m_SelectStruct.ResultSQL[i][2] + "\x02";
                             }
                         }
                     }
@@ -158,9 +158,8 @@ namespace ELVIZOData
 
         public static void CheckTable_UserListPassword()
         {
-            string temp_Select_string = "pragma table_info(UserListPassword)";
             SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
-            m_SelectStruct.SQLString = temp_Select_string;
+            m_SelectStruct.SQLString = "pragma table_info(UserListPassword)";
             SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
 
             if (m_SelectStruct.Succed)
@@ -194,12 +193,10 @@ namespace ELVIZOData
 
         public static ArrayList Read_TenantPrefix()
         {
-            string InsertString = "Select a.CmgateIp,a.CmIp,c.CompanyName,b.CmPort,c.TenantCode from GWCMList as a, cminfo as b,TenantInfo as c  where a.CmIp=b.CmIp and a.CmIp=C.CmIp and a.CmgateIp='" + SqlText(GatewayIP) + "' order by a.CmgateIp ";
-
             SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
-            m_SelectStruct.SQLString = InsertString;
+            m_SelectStruct.SQLString = "Select a.CmgateIp,a.CmIp,c.CompanyName,b.CmPort,c.TenantCode from GWCMList as a, cminfo as b,TenantInfo as c  where a.CmIp=b.CmIp and a.CmIp=C.CmIp and a.CmgateIp='" + SqlText(GatewayIP) + "' order by a.CmgateIp ";
             SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
-            ArrayList XMLMemoryPrefixList = new ArrayList();
+            ArrayList ReadPrefixList = new ArrayList();
             if (m_SelectStruct.Succed)
             {
                 try
@@ -207,22 +204,22 @@ namespace ELVIZOData
                     for (int i = 0; i < m_SelectStruct.ResultSQL.Count; i++)
                     {
                         TenantPrefix TempTenant = new TenantPrefix();
-                        TempTenant.TenantPrefixNumber = m_SelectStruct.ResultSQL[i][4].ToString();
-                        TempTenant.CMIP = m_SelectStruct.ResultSQL[i][1].ToString();
-                        TempTenant.CMPort = m_SelectStruct.ResultSQL[i][3].ToString();
-                        TempTenant.CorporateName = m_SelectStruct.ResultSQL[i][2].ToString();
+                        TempTenant.TenantPrefixNumber = m_SelectStruct.ResultSQL[i][4];
+                        TempTenant.CMIP = m_SelectStruct.ResultSQL[i][1];
+                        TempTenant.CMPort = m_SelectStruct.ResultSQL[i][3];
+                        TempTenant.CorporateName = m_SelectStruct.ResultSQL[i][2];
                         TempTenant.LastTime = DateTime.Now;
-                        int TempIndex = XMLMemoryPrefixList.Cast<TenantPrefix>().ToList().FindIndex(t => t.TenantPrefixNumber == TempTenant.TenantPrefixNumber);
+                        int TempIndex = ReadPrefixList.Cast<TenantPrefix>().ToList().FindIndex(t => t.TenantPrefixNumber == TempTenant.TenantPrefixNumber);
                         if (TempIndex >= 0)
                         {
-                            XMLMemoryPrefixList[TempIndex] = TempTenant;
+                            ReadPrefixList[TempIndex] = TempTenant;
                         }
                         else
                         {
-                            XMLMemoryPrefixList.Add(TempTenant);
+                            ReadPrefixList.Add(TempTenant);
                         }
                     }
-                    return XMLMemoryPrefixList;
+                    return ReadPrefixList;
                 }
                 catch
                 {
@@ -233,7 +230,7 @@ namespace ELVIZOData
             {
                 LOG.LogWrite(LogType.Fault, "TenantPrefix", "Read file error 'TenantPrefix'", "");
             }
-            return XMLMemoryPrefixList;
+            return ReadPrefixList;
         }
 
 
@@ -248,7 +245,7 @@ namespace ELVIZOData
         public static string ServerURI = "http://localhost:8080";
         // CM SERVER check 
         public static Hashtable ConnectList = new Hashtable();
-        public static int StartServr_Count = 0;
+        public static int StartServer_Count = 0;
 
         public SignalAndLog(Dictionary<string, ELVIZOManager> ELVIZOManager, string m_GatewayIP, int m_GatewayPort)
         {
@@ -265,17 +262,16 @@ namespace ELVIZOData
 
             try
             {
-                string CurrenPath = Process.GetCurrentProcess().MainModule.FileName.ToString();
+                string CurrentPath = Process.GetCurrentProcess().MainModule.FileName.ToString();
 
-                string[] CurrenPath_List = new string[0];
+                string[] CurrentPath_List = CurrentPath.Split('\\');
                 tempPath = "";
-                CurrenPath_List = CurrenPath.Split('\\');
 
-                if (CurrenPath_List.Length > 0)
+                if (CurrentPath_List.Length > 0)
                 {
-                    for (int i = 0; i < CurrenPath_List.Length - 1; i++)
+                    for (int i = 0; i < CurrentPath_List.Length - 1; i++)
                     {
-                        tempPath = tempPath + CurrenPath_List[i].ToString() + "\\";
+                        tempPath = tempPath + CurrentPath_List[i] + "\\";
                     }
                 }
 
@@ -347,13 +343,13 @@ namespace ELVIZOData
             try
             {
                 SignalR = WebApp.Start(ServerURI);
-                StartServr_Count++;
+                StartServer_Count++;
 
             }
             catch (System.Exception exp)
             {
                 LOG.LogWrite(LogType.Fault, "Server failed to start. ", exp.ToString(), GatewayIP.ToString());
-                if (StartServr_Count == 0)
+                if (StartServer_Count == 0)
                 {
                     LOG.LogWrite(LogType.Fault, "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again", "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again", "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again");
                     LOG.LogWrite(LogType.Fault, "Server failed to start. A server is already running on " + ServerURI, exp.ToString(), "");
@@ -365,11 +361,11 @@ namespace ELVIZOData
                 {
                     LOG.LogWrite(LogType.Fault, "reTry start server again", "", "");
                     SignalR = WebApp.Start(ServerURI);
-                    StartServr_Count++;
+                    StartServer_Count++;
                 }
                 catch (System.Reflection.TargetInvocationException ex)
                 {
-                    if (StartServr_Count == 0)
+                    if (StartServer_Count == 0)
                     {
                         LOG.LogWrite(LogType.Fault, "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again", "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again", "Run -->CMD(Administrator)  'netsh http add urlacl url=http://'" + GatewayIP + ":" + GatewayPort.ToString() + "/ user=Everyone'  -->> try to start server again");
                         LOG.LogWrite(LogType.Fault, "Server failed to start. A server is already running on " + ServerURI, exp.ToString(), "");
@@ -421,7 +417,7 @@ namespace ELVIZOData
         
         public static object LockChange = new object();
 
-        public static bool SearchCM(ref Connect_User_State Temp)
+        public static bool SearchCM(ref Connect_User_State Client)
         {
 
 
@@ -434,15 +430,14 @@ namespace ELVIZOData
                     {
                         if (TenantPrefixList.Count == 1)
                         {
-                            TenantPrefix tempItemTenant = new TenantPrefix();
-                            tempItemTenant = (TenantPrefix)TenantPrefixList[0];
+                            TenantPrefix tempItemTenant = (TenantPrefix)TenantPrefixList[0];
 
                             if (tempItemTenant.TenantPrefixNumber == "000000")
                             {
-                                Temp.TenantPrefixNumber = "";
-                                Temp.CmIP = tempItemTenant.CMIP;
-                                Temp.CmPort = tempItemTenant.CMPort;
-                                LOG.LogWrite(LogType.Event, Temp.TenantPrefixNumber.ToString(), "One TenantPrefix", "");
+                                Client.TenantPrefixNumber = "";
+                                Client.CmIP = tempItemTenant.CMIP;
+                                Client.CmPort = tempItemTenant.CMPort;
+                                LOG.LogWrite(LogType.Event, Client.TenantPrefixNumber, "One TenantPrefix", "");
                                 return true;
 
                             }
@@ -453,15 +448,14 @@ namespace ELVIZOData
                     }
                     for (int i = 0; i < TenantPrefixList.Count; i++)
                     {
-                        TenantPrefix tempItemTenant = new TenantPrefix();
-                        tempItemTenant = (TenantPrefix)TenantPrefixList[i];
+                        TenantPrefix tempItemTenant = (TenantPrefix)TenantPrefixList[i];
 
-                        if (Temp.UserID.IndexOf(tempItemTenant.TenantPrefixNumber) == 0)
+                        if (Client.UserID.IndexOf(tempItemTenant.TenantPrefixNumber) == 0)
                         {
-                            Temp.TenantPrefixNumber = tempItemTenant.TenantPrefixNumber;
-                            Temp.CmIP = tempItemTenant.CMIP;
-                            Temp.CmPort = tempItemTenant.CMPort;
-                            LOG.LogWrite(LogType.Event, Temp.TenantPrefixNumber.ToString(), "Check TenantPrefix", "");
+                            Client.TenantPrefixNumber = tempItemTenant.TenantPrefixNumber;
+                            Client.CmIP = tempItemTenant.CMIP;
+                            Client.CmPort = tempItemTenant.CMPort;
+                            LOG.LogWrite(LogType.Event, Client.TenantPrefixNumber.ToString(), "Check TenantPrefix", "");
                             return true;
                         }
 
@@ -582,8 +576,7 @@ namespace ELVIZOData
 
         public static void Client_Message(string ID, string Message, string ClientIP)
         {
-            string[] ID_Split = new string[0];
-            ID_Split = ID.Split(Convert.ToChar("\x03"));
+            string[] ID_Split = ID.Split('\x03');
 
             if (ID_Split.Length == 2)
             {
@@ -784,8 +777,7 @@ namespace ELVIZOData
                 //1.  TenantPrefix 변경 되었는지 체크 후 메모리 리스트 리프레쉬
                 try
                 {
-                    ArrayList Temp_TenantPrefixList = new ArrayList();
-                    Temp_TenantPrefixList = Read_TenantPrefix();
+                    ArrayList Temp_TenantPrefixList = Read_TenantPrefix();
                     if (TenantEquals(Temp_TenantPrefixList) == false)
                     {
                         LOG.LogWrite(LogType.Event, "Try TenantPrefix Chang", "Check Timer ", "TenantPrefix");
@@ -814,8 +806,7 @@ namespace ELVIZOData
 
                 try
                 {
-                    ClientPolicy Temp_ClientPolicy = new ClientPolicy();
-                    Temp_ClientPolicy = Read_ClientPolicy();
+                    ClientPolicy Temp_ClientPolicy = Read_ClientPolicy();
 
 
                     if (ClientPolicyEquals(Temp_ClientPolicy) == false)
@@ -848,22 +839,20 @@ namespace ELVIZOData
 
         public static bool Send_Message(string ID, string Message)
         {
-            Connect_User_State Temp;
-
-            Temp = new Connect_User_State();
+            Connect_User_State Client;
 
             if (ConnectList.ContainsKey(ID))
             {
                 try
                 {
-                    Temp = (Connect_User_State)ConnectList[ID];
-                    if (Temp.TenantPrefixNumber == null)
+                    Client = (Connect_User_State)ConnectList[ID];
+                    if (Client.TenantPrefixNumber == null)
                     {
-                        Temp.TenantPrefixNumber = "";
+                        Client.TenantPrefixNumber = "";
                         return false;
                     }
 
-                 GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { Temp.ConnectKey }).addMessage(ID + "\x03" + Temp.TenantPrefixNumber.ToString(), Message);
+                 GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { Client.ConnectKey }).addMessage(ID + "\x03" + Client.TenantPrefixNumber, Message);
                     return true;
                 }
                 catch
@@ -885,24 +874,14 @@ namespace ELVIZOData
 
             try
             {
-                string NewMessage;
-                NewMessage = Message.Replace("ClientMove^", "");
+                string NewMessage = Message.Replace("ClientMove^", "");
 
 
-                string[] NewMessage_Split = new string[0];
+                string[] NewMessage_Split = NewMessage.Split('^');
 
+                NewMessage = NewMessage_Split[0];
 
-                NewMessage_Split = NewMessage.Split('^');
-
-                NewMessage = NewMessage_Split[0].ToString();
-
-                string newClientGatewayIP = NewMessage_Split[1].ToString();
-
-                bool BoolReturn;
-
-                BoolReturn = Send_Message(NewMessage, "ChangeGateIP^" + NewMessage_Split[1].ToString() + "^" + NewMessage_Split[2].ToString());
-
-                return BoolReturn;
+                return Send_Message(NewMessage, "ChangeGateIP^" + NewMessage_Split[1] + "^" + NewMessage_Split[2]);
 
                     
 
@@ -1080,35 +1059,34 @@ namespace ELVIZOData
 
                         for (int i = 0; i < Replication_DB.All_UserList.Count; i++)
                         {
-                            Replication_DB.UserList tempItemUser = new Replication_DB.UserList();
-                            tempItemUser = (Replication_DB.UserList)Replication_DB.All_UserList[i];
+                            Replication_DB.UserList tempItemUser = (Replication_DB.UserList)Replication_DB.All_UserList[i];
 
                             if (authInfo.AuthId == tempItemUser.DeviceID)
                             {
                                 // 패스워드 아직 사용하지 않은 사용자인 경우 (패스워드 없음)
                                 if (tempItemUser.Password == "")
                                 {
-                                    string Temp_FisrtRegiPass = "";
+                                    string Temp_FirstRegiPass;
 
                                     if (authInfo.NewAuthPassword == "")
                                     {
-                                        Temp_FisrtRegiPass = authInfo._authPassword.ToString();
+                                        Temp_FirstRegiPass = authInfo._authPassword;
                                     }
                                     else
                                     {
-                                        Temp_FisrtRegiPass = authInfo.NewAuthPassword.ToString();
+                                        Temp_FirstRegiPass = authInfo.NewAuthPassword;
                                     }
 
 
-                                    SqlDataBase.DMLStruct FisrtRegiPass_DMLStruct = new SqlDataBase.DMLStruct();
+                                    SqlDataBase.DMLStruct FirstRegiPass_DMLStruct = new SqlDataBase.DMLStruct();
 
-                                    FisrtRegiPass_DMLStruct.SQLString = "UPDATE [UserListPassword] SET ";
-                                    FisrtRegiPass_DMLStruct.SQLString += "[Password]='" + SqlText(authInfo._authPassword) + "',";
-                                    FisrtRegiPass_DMLStruct.SQLString += "[LastChangeTime] ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
-                                    FisrtRegiPass_DMLStruct.SQLString += " where [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
+                                    FirstRegiPass_DMLStruct.SQLString = "UPDATE [UserListPassword] SET ";
+                                    FirstRegiPass_DMLStruct.SQLString += "[Password]='" + SqlText(authInfo._authPassword) + "',";
+                                    FirstRegiPass_DMLStruct.SQLString += "[LastChangeTime] ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                                    FirstRegiPass_DMLStruct.SQLString += " where [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
 
-                                    SqlDataBase.ChoiceDbDML(ref FisrtRegiPass_DMLStruct, SqlDataBase.DataBaseName);
-                                    Replication_DB.NewAndUpdate(authInfo.AuthId.ToString(), Temp_FisrtRegiPass, DateTime.Now);
+                                    SqlDataBase.ChoiceDbDML(ref FirstRegiPass_DMLStruct, SqlDataBase.DataBaseName);
+                                    Replication_DB.NewAndUpdate(authInfo.AuthId, Temp_FirstRegiPass, DateTime.Now);
 
                                     authFirstRegistry = true;
                                     return true;
@@ -1123,15 +1101,14 @@ namespace ELVIZOData
                     // 인증 ID 일치하는 항목 없는 경우
                     if (!found)
                     { 
-                          SqlDataBase.DMLStruct FisrtRegiPass_DMLStruct = new SqlDataBase.DMLStruct();
+                          SqlDataBase.DMLStruct FirstRegiPass_DMLStruct = new SqlDataBase.DMLStruct();
 
-                    FisrtRegiPass_DMLStruct.SQLString = "insert into [UserListPassword] ([UserNumber],[Password],[LastChangeTime]) values('" + SqlText(authInfo.AuthId) + "','" + SqlText(authInfo.AuthPassword) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
+                    FirstRegiPass_DMLStruct.SQLString = "insert into [UserListPassword] ([UserNumber],[Password],[LastChangeTime]) values('" + SqlText(authInfo.AuthId) + "','" + SqlText(authInfo.AuthPassword) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
 
-                    SqlDataBase.ChoiceDbDML(ref FisrtRegiPass_DMLStruct, SqlDataBase.DataBaseName);
+                    SqlDataBase.ChoiceDbDML(ref FirstRegiPass_DMLStruct, SqlDataBase.DataBaseName);
 
-                    string temp_SelectString = "Select [Password]  from UserListPassword  where  [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
                     SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
-                    m_SelectStruct.SQLString = temp_SelectString;
+                    m_SelectStruct.SQLString = "Select [Password]  from UserListPassword  where  [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
                     SqlDataBase.ChoiceDbSelect(ref m_SelectStruct, SqlDataBase.DataBaseName);
 
                     if (m_SelectStruct.Succed)
@@ -1183,14 +1160,14 @@ namespace ELVIZOData
 
                     if (RetPassword == authInfo.CurrAuthPassword)
                     {
-                        SqlDataBase.DMLStruct FisrtRegiPass_DMLStruct = new SqlDataBase.DMLStruct();
+                        SqlDataBase.DMLStruct ReregPass_DMLStruct = new SqlDataBase.DMLStruct();
 
-                        FisrtRegiPass_DMLStruct.SQLString = "UPDATE [UserListPassword] SET ";
-                        FisrtRegiPass_DMLStruct.SQLString += "[Password]='" + SqlText(authInfo.NewAuthPassword) + "',";
-                        FisrtRegiPass_DMLStruct.SQLString += "[LastChangeTime] ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
-                        FisrtRegiPass_DMLStruct.SQLString += " where [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
+                        ReregPass_DMLStruct.SQLString = "UPDATE [UserListPassword] SET ";
+                        ReregPass_DMLStruct.SQLString += "[Password]='" + SqlText(authInfo.NewAuthPassword) + "',";
+                        ReregPass_DMLStruct.SQLString += "[LastChangeTime] ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                        ReregPass_DMLStruct.SQLString += " where [UserNumber]='" + SqlText(authInfo.AuthId) + "'";
 
-                        SqlDataBase.ChoiceDbDML(ref FisrtRegiPass_DMLStruct, SqlDataBase.DataBaseName);
+                        SqlDataBase.ChoiceDbDML(ref ReregPass_DMLStruct, SqlDataBase.DataBaseName);
 
 
 
@@ -1270,14 +1247,12 @@ namespace ELVIZOData
             {
             }
             public static Log_Lib_Info m_Log_Lib_Info = new Log_Lib_Info();
-            public static bool LogInitialize(string LogPath, string LogFileName, int PolicyDay, int MaxFileSize, LogLevel m_LogLevel, string TEMP__GatewayIP)
+            public static bool LogInitialize(string LogPath, string LogFileName, int PolicyDay, int MaxFileSize, LogLevel m_LogLevel, string m_GatewayIP)
             {
                 try
                 {
-                    string InsertString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay from CmGatewayInfo where CmgateIp = '" + SqlText(TEMP__GatewayIP) + "' order by CmgateIp ";
-
                     SqlDataBase.SelectStruct m_SelectStruct = new SqlDataBase.SelectStruct();
-                    m_SelectStruct.SQLString = InsertString;
+                    m_SelectStruct.SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay from CmGatewayInfo where CmgateIp = '" + SqlText(m_GatewayIP) + "' order by CmgateIp ";
 
                     SqlDataBase.DataBaseName = "Provider=SQLOLEDB;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "\\CM_Gateway_DB.db";
                     SqlDataBase.DataBaseName_log = "Provider=SQLOLEDB;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "\\CM_Gateway_LOG_DB.db";
@@ -1287,7 +1262,7 @@ namespace ELVIZOData
                     {
                         try
                         {
-                            int PortNumber = int.Parse(m_SelectStruct.ResultSQL[0][1].ToString());
+                            int PortNumber = int.Parse(m_SelectStruct.ResultSQL[0][1]);
                             GatewayPort = PortNumber;
                         }
                         catch
@@ -1295,14 +1270,14 @@ namespace ELVIZOData
 
                         }
 
-                        LogFileName = m_SelectStruct.ResultSQL[0][3].ToString();
-                        LogPath = m_SelectStruct.ResultSQL[0][4].ToString();
+                        LogFileName = m_SelectStruct.ResultSQL[0][3];
+                        LogPath = m_SelectStruct.ResultSQL[0][4];
 
 
 
                         try
                         {
-                            int PolicyDay_temp = int.Parse(m_SelectStruct.ResultSQL[0][7].ToString());
+                            int PolicyDay_temp = int.Parse(m_SelectStruct.ResultSQL[0][7]);
                             PolicyDay = PolicyDay_temp;
 
                         }
@@ -1313,7 +1288,7 @@ namespace ELVIZOData
                         }
                         try
                         {
-                            int MaxFileSize_temp = int.Parse(m_SelectStruct.ResultSQL[0][6].ToString());
+                            int MaxFileSize_temp = int.Parse(m_SelectStruct.ResultSQL[0][6]);
                             MaxFileSize = MaxFileSize_temp;
 
                         }
@@ -1322,16 +1297,16 @@ namespace ELVIZOData
                         }
 
 
-                        if (m_SelectStruct.ResultSQL[0][5].ToString() == "Debug")
+                        if (m_SelectStruct.ResultSQL[0][5] == "Debug")
                         {
                             m_LogLevel = LogLevel.Debug;
                         }
-                        if (m_SelectStruct.ResultSQL[0][5].ToString() == "Operate")
+                        if (m_SelectStruct.ResultSQL[0][5] == "Operate")
                         {
                             m_LogLevel = LogLevel.Operate;
 
                         }
-                        if (m_SelectStruct.ResultSQL[0][5].ToString() == "Indispensable")
+                        if (m_SelectStruct.ResultSQL[0][5] == "Indispensable")
                         {
                             m_LogLevel = LogLevel.Indispensable;
 

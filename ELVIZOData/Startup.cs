@@ -18,7 +18,7 @@ namespace ELVIZOData
             }
             catch (TargetInvocationException)
             {
-                if (SignalAndLog.StartServr_Count == 0)
+                if (SignalAndLog.StartServer_Count == 0)
                 {
                     MessageBox.Show("Run -->CMD(Administrator)  'netsh http add urlacl url=http://'GatewayIP:GatewayPort/ user=Everyone'  -->> try to start server again");
                 }

@@ -24,21 +24,20 @@ namespace ELVIZOData
             public uint On_Off;
 
             [FieldOffset(4)]
-            public uint KeepaLiveTime;
+            public uint KeepAliveTime;
 
             [FieldOffset(8)]
-            public uint KeepaLiveInterval;
+            public uint KeepAliveInterval;
         }
 
-        public unsafe static int SetKeepAliveValuesUnsafe(Socket Socket, bool On_Off, uint KeepaLiveTime, uint KeepaLiveInterval)
+        public unsafe static int SetKeepAliveValuesUnsafe(Socket Socket, bool On_Off, uint KeepAliveTime, uint KeepAliveInterval)
         {
-            int success = -1;
             TcpKeepAlive tcpKeepAlive = new TcpKeepAlive();
             // True becomes 1 and false 0; unlike the managed variant, zero time or interval does
             // not switch keep-alive off here.
             tcpKeepAlive.On_Off = Convert.ToUInt32(On_Off);
-            tcpKeepAlive.KeepaLiveTime = KeepaLiveTime;
-            tcpKeepAlive.KeepaLiveInterval = KeepaLiveInterval;
+            tcpKeepAlive.KeepAliveTime = KeepAliveTime;
+            tcpKeepAlive.KeepAliveInterval = KeepAliveInterval;
             byte[] InValue = new byte[12];
             // A fixed buffer cannot be passed as a byte array, so its 12 bytes are copied out one
             // by one.
@@ -48,8 +47,7 @@ namespace ELVIZOData
             }
             // Returns the byte count IOControl reports; a failure throws SocketException rather
             // than returning -1.
-            success = Socket.IOControl(IOControlCode.KeepAliveValues, InValue, null);
-            return success;
+            return Socket.IOControl(IOControlCode.KeepAliveValues, InValue, null);
         }
 
         public static bool SetKeepAliveValuesManaged(Socket socket, bool on_off, ulong time, ulong interval)

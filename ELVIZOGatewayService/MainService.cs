@@ -14,8 +14,8 @@ namespace ELVIZOGatewayService
     {
         private System.Collections.Generic.Dictionary<string, ELVIZOManager> m_ELVIZOManager = new System.Collections.Generic.Dictionary<string, ELVIZOManager>();
         private SignalAndLog ELVIZOMain = null;
-        public string TEMP__GatewayIP = ConfigurationManager.AppSettings["GatewayIP"];
-        public string TEMP__GatewayPort = ConfigurationManager.AppSettings["GatewayPort"];
+        public string GatewayIP = ConfigurationManager.AppSettings["GatewayIP"];
+        public string GatewayPort = ConfigurationManager.AppSettings["GatewayPort"];
         private System.ComponentModel.IContainer components = null;
         public MainService()
         {
@@ -42,31 +42,28 @@ namespace ELVIZOGatewayService
                 string ProcessPath = "";
                 try
                 {
-                    string OCXIP = typeof(MainService).Assembly.Location.Replace('/', '\\');
-                    string[] TempOCXIP = new string[0];
+                    string AssemblyPath = typeof(MainService).Assembly.Location.Replace('/', '\\');
+                    string[] AssemblyPathParts = AssemblyPath.Split('\\');
                     ProcessPath = "";
-                    TempOCXIP = OCXIP.Split('\\');
-                    if (TempOCXIP.Length > 0)
+                    if (AssemblyPathParts.Length > 0)
                     {
                         // The loop stops one short of the end to drop the file name, keeping only
                         // the directory parts, each followed by a backslash. If reading the module
                         // name fails, the catch leaves ProcessPath empty.
-                        for (int i = 0; i < TempOCXIP.Length - 1; i++)
+                        for (int i = 0; i < AssemblyPathParts.Length - 1; i++)
                         {
-                            ProcessPath += TempOCXIP[i].ToString() + "\\";
+                            ProcessPath += AssemblyPathParts[i] + "\\";
                         }
                     }
                 }
                 catch { }
                 #endregion
 
-                string SelectQuery = "";
                 SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
 
                 GatewayLOG("Process Read OK");
 
-                SelectQuery = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay from CmGatewayInfo  order by CmgateIp ";
-                SQL.SQLString = SelectQuery;
+                SQL.SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay from CmGatewayInfo  order by CmgateIp ";
 
                 // ProcessPath already ends with a backslash, so the appended "\\CM_Gateway_DB.db"
                 // produces a doubled separator. The path is built from the running executable's
@@ -79,8 +76,8 @@ namespace ELVIZOGatewayService
                     // Only the first result row is read, and with the "order by CmgateIp" clause
                     // that is the row with the lowest gateway IP. Any further rows are ignored,
                     // and an empty result set throws here and is caught by the outer handler.
-                    TEMP__GatewayIP = SQL.ResultSQL[0][0].ToString();
-                    TEMP__GatewayPort = SQL.ResultSQL[0][1].ToString();
+                    GatewayIP = SQL.ResultSQL[0][0];
+                    GatewayPort = SQL.ResultSQL[0][1];
                 }
                 else
                 {
@@ -93,17 +90,16 @@ namespace ELVIZOGatewayService
                 #region Log System Start
                 #region TEMP
                 // 초기화 환경에 대한 임시 데이타 
-                string strCompanyCode = "";
-                string Temp_GatewayName = ""; // CM_Gateway_DB.db CmGatewayName 
-                string Temp_LOGFILEPATH = ""; // CM_Gateway_DB.db LogFilePath
-                string logLevel = "0";
-                string LOGFILESIZE = "0";
+                string LogPath = ""; // CM_Gateway_DB.db LogFilePath
+                string LogFileName = ""; // CM_Gateway_DB.db LogFileName 
+                int PolicyDay = 0; // CM_Gateway_DB.db LOGPolicyDay
+                int MaxFileSize = 0; // CM_Gateway_DB.db LogFileSize
                 #endregion
                 GatewayLOG("LogInitialize Start");
 
                 // The log system is initialized with the IP read from the database, not the one
                 // from the config file. Start runs only when this returns true.
-                if (SignalAndLog.LOG.LogInitialize(strCompanyCode, Temp_GatewayName, int.Parse(LOGFILESIZE), int.Parse(logLevel), SignalAndLog.LogLevel.Debug, TEMP__GatewayIP) == true)
+                if (SignalAndLog.LOG.LogInitialize(LogPath, LogFileName, PolicyDay, MaxFileSize, SignalAndLog.LogLevel.Debug, GatewayIP) == true)
                 {
                     GatewayLOG("LogInitialize Started");
                     Start();
@@ -119,7 +115,7 @@ namespace ELVIZOGatewayService
             catch (Exception ex)
             {
                 GatewayLOG("LOAD ERROR " + ex.ToString());
-                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "LOAD ERROR", ex.ToString(), TEMP__GatewayIP);
+                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Error, "LOAD ERROR", ex.ToString(), GatewayIP);
             }
             GatewayLOG("LOAD END");
         }
@@ -132,12 +128,12 @@ namespace ELVIZOGatewayService
             // A missing GatewayPort app setting falls back to 808. The database value normally
             // replaces the setting before this point anyway, so the fallback only matters if that
             // value is null.
-            if (TEMP__GatewayPort == null)
-                TEMP__GatewayPort = "808"; 
-            GatewayLOG("Start TEMP__GatewayIP = " + TEMP__GatewayIP + " , TEMP__GatewayPort = " + TEMP__GatewayPort.ToString());
+            if (GatewayPort == null)
+                GatewayPort = "808"; 
+            GatewayLOG("Start GatewayIP = " + GatewayIP + " , GatewayPort = " + GatewayPort.ToString());
             // SignalAndLog receives the same dictionary instance that the loop below fills, so
             // managers added later are visible through it.
-            ELVIZOMain = new SignalAndLog(m_ELVIZOManager, TEMP__GatewayIP, int.Parse(TEMP__GatewayPort));
+            ELVIZOMain = new SignalAndLog(m_ELVIZOManager, GatewayIP, int.Parse(GatewayPort));
             GatewayLOG("Start SignalAndLog.Read_TenantPrefix");
             SignalAndLog.Read_TenantPrefix();
             GatewayLOG("Start SignalAndLog.Read_ClientPolicy");
@@ -231,14 +227,14 @@ namespace ELVIZOGatewayService
 
 
 
-            System.Diagnostics.Process[] sExec;
+            System.Diagnostics.Process[] LogDbInsertProcesses;
             // Only the first process with this name is killed. Any further instances keep running.
-            sExec = System.Diagnostics.Process.GetProcessesByName("RcclogDbInsert");
-            if (sExec.Length >= 1)
+            LogDbInsertProcesses = System.Diagnostics.Process.GetProcessesByName("RcclogDbInsert");
+            if (LogDbInsertProcesses.Length >= 1)
             {
                 try
                 {
-                    sExec[0].Kill();
+                    LogDbInsertProcesses[0].Kill();
                     // The one-second pause gives the killed process time to exit before the
                     // service stop continues.
                     System.Threading.Thread.Sleep(1000);

@@ -13,8 +13,8 @@ namespace ELVIZOServer
         private Dictionary<string, ELVIZOManager> m_ELVIZOManager = new Dictionary<string, ELVIZOManager>();
         private ELVIZOData.SignalAndLog ELVIZOMain = null;
 
-        public string TEMP__GatewayIP = System.Configuration.ConfigurationManager.AppSettings["GatewayIP"];
-        public string TEMP__GatewayPort = System.Configuration.ConfigurationManager.AppSettings["GatewayPort"];        
+        public string GatewayIP = System.Configuration.ConfigurationManager.AppSettings["GatewayIP"];
+        public string GatewayPort = System.Configuration.ConfigurationManager.AppSettings["GatewayPort"];        
         public MainForm()
         {
             InitializeComponent();
@@ -35,18 +35,18 @@ namespace ELVIZOServer
             string MaxFileSize = System.Configuration.ConfigurationManager.AppSettings["LOG_MaxFileSize"];
             string PolicyDay = System.Configuration.ConfigurationManager.AppSettings["LOG_PolicyDay"];
 
-            // bError stays true only when all five log settings are present and non-empty and
-            // PolicyDay and MaxFileSize both parse as int. Otherwise logging is never initialized.
-            bool bError = true;
+            // bLogSettingsValid stays true only when all five log settings are present and non-empty
+            // and PolicyDay and MaxFileSize both parse as int. Otherwise logging is never initialized.
+            bool bLogSettingsValid = true;
             if (LogPath == null || LOGFileName == null || LogLevel == null || MaxFileSize == null || PolicyDay == null)
             {
-                bError = false;
+                bLogSettingsValid = false;
             }
 
 
             if (LogPath == "" || LOGFileName == "" || LogLevel == "" || MaxFileSize == "" || PolicyDay == "")
             {
-                bError = false;
+                bLogSettingsValid = false;
             }
 
             try
@@ -55,7 +55,7 @@ namespace ELVIZOServer
             }
             catch
             {
-                bError = false;
+                bLogSettingsValid = false;
             }
 
             try
@@ -64,12 +64,12 @@ namespace ELVIZOServer
             }
             catch
             {
-                bError = false;
+                bLogSettingsValid = false;
             }
 
-            if (bError)
+            if (bLogSettingsValid)
             {
-                ELVIZOData.SignalAndLog.LOG.LogInitialize(LogPath, LOGFileName, int.Parse(PolicyDay), int.Parse(MaxFileSize), SignalAndLog.LogLevel.Debug, TEMP__GatewayIP);
+                ELVIZOData.SignalAndLog.LOG.LogInitialize(LogPath, LOGFileName, int.Parse(PolicyDay), int.Parse(MaxFileSize), SignalAndLog.LogLevel.Debug, GatewayIP);
             }
             this.Hide();
             Start();
@@ -97,12 +97,12 @@ namespace ELVIZOServer
         {
             // A missing port falls back to 808. A non-numeric value throws from int.Parse below,
             // outside any catch.
-            if (TEMP__GatewayPort == null)
-                TEMP__GatewayPort = "808";
+            if (GatewayPort == null)
+                GatewayPort = "808";
 
             ELVIZOMain = new SignalAndLog(m_ELVIZOManager,
-                                        TEMP__GatewayIP,
-                                        int.Parse(TEMP__GatewayPort));
+                                        GatewayIP,
+                                        int.Parse(GatewayPort));
 
             ELVIZOData.SignalAndLog.Read_TenantPrefix();
             ELVIZOData.SignalAndLog.CheckTable_UserListPassword();

@@ -30,8 +30,7 @@ namespace PBXBase
         protected string GetAppSetting(string appSettingName)
         {
             // Returns null when the setting is absent.
-            string returnValue = ConfigurationManager.AppSettings[appSettingName];
-            return returnValue;
+            return ConfigurationManager.AppSettings[appSettingName];
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ELVIZOData;
 using Xunit;
 
-// G1 and G2: the two programs' own start and stop, each with a client registering, on the
+// The two programs' own start and stop, each with a client registering, on the
 // database beside the program (the tests' folder) and the CM stand-in.
 public class GatewayProgramTests : IDisposable
 {
@@ -41,14 +41,14 @@ public class GatewayProgramTests : IDisposable
     ELVIZOServer.MainForm StartServerProgram()
     {
         var form = new ELVIZOServer.MainForm();
-        form.TEMP__GatewayPort = port.ToString();
+        form.GatewayPort = port.ToString();
         form.Show();
         Application.DoEvents();
         return form;
     }
 
     [Fact]
-    public void G1_ServerProgram_LoadStartsTheGateway_CloseStopsIt()
+    public void ServerProgram_LoadStartsTheGateway_CloseStopsIt()
     {
         var form = StartServerProgram();
         Assert.Contains("<StartApplicationSession ", GatewayDatabase.LogText());
@@ -69,7 +69,7 @@ public class GatewayProgramTests : IDisposable
     }
 
     [Fact]
-    public void G2_Service_OnStartRunsTheGateway_OnStopStopsTheManagers()
+    public void Service_OnStartRunsTheGateway_OnStopStopsTheManagers()
     {
         var service = new ELVIZOGatewayService.MainService();
         typeof(ELVIZOGatewayService.MainService).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new string[0] });
