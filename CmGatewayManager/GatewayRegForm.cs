@@ -115,9 +115,7 @@ namespace CmGatewayManager
                 listCM.Items.Clear();
                 // Quotes are doubled so a quote in the IP stays inside the SQL literal, and null
                 // is treated as empty. The inner join lists only CMs that also have a cminfo row.
-                string StrSql = "Select a.CmgateIp,a.CmIp,b.CmName  from GWCMList as a, cminfo as b where a.CmIp=b.CmIp and a.CmgateIp='" + (GWIP ?? "").Replace("'", "''") + "' order by a.CmgateIp ";
-            
-            SQL.SQLString = StrSql;
+                SQL.SQLString = "Select a.CmgateIp,a.CmIp,b.CmName  from GWCMList as a, cminfo as b where a.CmIp=b.CmIp and a.CmgateIp='" + (GWIP ?? "").Replace("'", "''") + "' order by a.CmgateIp ";
 
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
@@ -129,7 +127,7 @@ namespace CmGatewayManager
                     {
                         // Column 1 is CmIp and column 2 is CmName. Column 0, the gateway IP, is
                         // not shown.
-                        listCM.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString() }));
+                        listCM.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][1], SQL.ResultSQL[i][2] }));
                     }
                 });
             }
@@ -141,25 +139,23 @@ namespace CmGatewayManager
         /// </summary>
         private void GWListDisplay()
         {
-            string StrSql = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp ";
-
             SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
-            SQL.SQLString = StrSql;
+            SQL.SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp ";
 
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
             // Fields are filled only when the query succeeded, and only from the first row.
             if (SQL.Succed)
             {
-                textGateIP.Text = SQL.ResultSQL[0][0].ToString();
-                textGatePort.Text = SQL.ResultSQL[0][1].ToString();
-                textGateName.Text = SQL.ResultSQL[0][2].ToString();
-                textLogFileName.Text = SQL.ResultSQL[0][3].ToString();
-                textLogPath.Text = SQL.ResultSQL[0][4].ToString();
-                comboLogLevel.SelectedItem = SQL.ResultSQL[0][5].ToString();
-                comboLogSize.SelectedItem = SQL.ResultSQL[0][6].ToString();
-                comboBoxLOGPolicyDay.SelectedItem = SQL.ResultSQL[0][7].ToString();
-                textGWmemo.Text = SQL.ResultSQL[0][9].ToString();
+                textGateIP.Text = SQL.ResultSQL[0][0];
+                textGatePort.Text = SQL.ResultSQL[0][1];
+                textGateName.Text = SQL.ResultSQL[0][2];
+                textLogFileName.Text = SQL.ResultSQL[0][3];
+                textLogPath.Text = SQL.ResultSQL[0][4];
+                comboLogLevel.SelectedItem = SQL.ResultSQL[0][5];
+                comboLogSize.SelectedItem = SQL.ResultSQL[0][6];
+                comboBoxLOGPolicyDay.SelectedItem = SQL.ResultSQL[0][7];
+                textGWmemo.Text = SQL.ResultSQL[0][9];
                 DBtoCmlistDisplay(textGateIP.Text);
             }
 
@@ -172,16 +168,14 @@ namespace CmGatewayManager
                 try
                 {
                     string prodAssem = Application.ExecutablePath.Replace('/', '\\');
-                    strFilePath = "";
 
-                    string[] splitString = new string[] { };
-                    splitString = prodAssem.Split('\\');
+                    string[] splitString = prodAssem.Split('\\');
 
                     if (splitString.Length > 0)
                     {
                         for (int i = 0; i < splitString.Length - 1; i++)
                         {
-                            strFilePath = strFilePath + splitString[i].ToString() + "\\";
+                            strFilePath = strFilePath + splitString[i] + "\\";
                         }
 
                     }
@@ -213,47 +207,47 @@ namespace CmGatewayManager
 
             try
             {
-                string SqlString42 = "INSERT INTO GWCMList (CmgateIp,CmIp,LastChangeTime) VALUES (@CmgateIp,@CmIp,@LastChangeTime)";
+                string InsertString = "INSERT INTO GWCMList (CmgateIp,CmIp,LastChangeTime) VALUES (@CmgateIp,@CmIp,@LastChangeTime)";
 
-                SQLiteCommand Select42 = new SQLiteCommand(SqlString42, SqlConnection);
+                SQLiteCommand InsertCommand = new SQLiteCommand(InsertString, SqlConnection);
 
-                Select42.CommandType = System.Data.CommandType.Text;
-                Select42.CommandTimeout = 0;
+                InsertCommand.CommandType = System.Data.CommandType.Text;
+                InsertCommand.CommandTimeout = 0;
 
-                SQLiteParameterCollection parms42 = Select42.Parameters;
+                SQLiteParameterCollection InsertParms = InsertCommand.Parameters;
 
                 // Positions 0 to 2 below must follow the order of these Add calls.
-                parms42.Add("@CmgateIp", DbType.String, 200);
-                parms42.Add("@CmIp", DbType.String, 20);
-                parms42.Add("@LastChangeTime", DbType.String, 20);
+                InsertParms.Add("@CmgateIp", DbType.String, 200);
+                InsertParms.Add("@CmIp", DbType.String, 20);
+                InsertParms.Add("@LastChangeTime", DbType.String, 20);
 
                 SqlConnection.Open();
 
                 SqlTransaction = SqlConnection.BeginTransaction();
 
-                Select42.Transaction = SqlTransaction;
+                InsertCommand.Transaction = SqlTransaction;
 
-                using (SQLiteCommand Delete42 = new SQLiteCommand(SQL.SQLString, SqlConnection, SqlTransaction)) Delete42.ExecuteNonQuery();
+                using (SQLiteCommand DeleteCommand = new SQLiteCommand(SQL.SQLString, SqlConnection, SqlTransaction)) DeleteCommand.ExecuteNonQuery();
 
                 // Prepared once and reused; only the parameter values change for each row.
-                Select42.Prepare();
+                InsertCommand.Prepare();
 
                 // One row per item in listCM, all inside one transaction. With an empty list only
                 // the delete takes effect and the gateway ends up with no CMs.
                 for (int i = 0; i < listCM.Items.Count; i++)
                 {
-                    parms42[0].Value = textGateIP.Text;
+                    InsertParms[0].Value = textGateIP.Text;
                     // Column 0 of listCM holds the CM IP.
-                    parms42[1].Value = listCM.Items[i].SubItems[0].Text.ToString() ;
+                    InsertParms[1].Value = listCM.Items[i].SubItems[0].Text ;
                     // "yyyy-MM-dd HH:mm:ss" is 19 characters, within the declared size of 20.
-                    parms42[2].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    InsertParms[2].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                    Select42.ExecuteNonQuery();
+                    InsertCommand.ExecuteNonQuery();
                 }
 
                 SqlTransaction.Commit();
                 SqlConnection.Close();
-                Select42.Dispose();
+                InsertCommand.Dispose();
 
                 return true;
 
@@ -284,56 +278,56 @@ namespace CmGatewayManager
 
             try
             {
-                string SqlString42 = "INSERT INTO CmGatewayInfo (CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime) VALUES (@CmgateIp,@GwPort,@CmGatewayName,@LogFileName,@LogFilePath,@logLevel,@LogFileSize,@LOGPolicyDay,@active,@GwMemo,@LastChangeTime)";
+                string InsertString = "INSERT INTO CmGatewayInfo (CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime) VALUES (@CmgateIp,@GwPort,@CmGatewayName,@LogFileName,@LogFilePath,@logLevel,@LogFileSize,@LOGPolicyDay,@active,@GwMemo,@LastChangeTime)";
 
-                SQLiteCommand Select42 = new SQLiteCommand(SqlString42, SqlConnection);
+                SQLiteCommand InsertCommand = new SQLiteCommand(InsertString, SqlConnection);
 
-                Select42.CommandType = System.Data.CommandType.Text;
-                Select42.CommandTimeout = 0;
+                InsertCommand.CommandType = System.Data.CommandType.Text;
+                InsertCommand.CommandTimeout = 0;
 
-                SQLiteParameterCollection parms42 = Select42.Parameters;
+                SQLiteParameterCollection InsertParms = InsertCommand.Parameters;
 
-                // parms42 is indexed by position below, so indexes 0 to 10 must follow the order
+                // InsertParms is indexed by position below, so indexes 0 to 10 must follow the order
                 // of these Add calls.
-                parms42.Add("@CmgateIp", DbType.String, 100);
-                parms42.Add("@GwPort", DbType.String, 20);
-                parms42.Add("@CmGatewayName", DbType.String, 200);
-                parms42.Add("@LogFileName", DbType.String, 200);
-                parms42.Add("@LogFilePath", DbType.String, 2000);
-                parms42.Add("@logLevel", DbType.String, 200);
-                parms42.Add("@LogFileSize", DbType.String, 200);
-                parms42.Add("@LOGPolicyDay", DbType.String, 20);
-                parms42.Add("@active", DbType.String, 200);
-                parms42.Add("@GwMemo", DbType.String, 1800);
-                parms42.Add("@LastChangeTime", DbType.String, 20);
+                InsertParms.Add("@CmgateIp", DbType.String, 100);
+                InsertParms.Add("@GwPort", DbType.String, 20);
+                InsertParms.Add("@CmGatewayName", DbType.String, 200);
+                InsertParms.Add("@LogFileName", DbType.String, 200);
+                InsertParms.Add("@LogFilePath", DbType.String, 2000);
+                InsertParms.Add("@logLevel", DbType.String, 200);
+                InsertParms.Add("@LogFileSize", DbType.String, 200);
+                InsertParms.Add("@LOGPolicyDay", DbType.String, 20);
+                InsertParms.Add("@active", DbType.String, 200);
+                InsertParms.Add("@GwMemo", DbType.String, 1800);
+                InsertParms.Add("@LastChangeTime", DbType.String, 20);
 
                 SqlConnection.Open();
 
                 SqlTransaction = SqlConnection.BeginTransaction();
 
-                Select42.Transaction = SqlTransaction;
+                InsertCommand.Transaction = SqlTransaction;
 
                 // CmGatewayInfo holds a single gateway. Every save empties the whole table and
                 // inserts the form's values as the one row, in one transaction, which is why
                 // GWListDisplay reads only row 0.
-                using (SQLiteCommand Delete42 = new SQLiteCommand("Delete from CmGatewayInfo ", SqlConnection, SqlTransaction)) Delete42.ExecuteNonQuery();
+                using (SQLiteCommand DeleteCommand = new SQLiteCommand("Delete from CmGatewayInfo ", SqlConnection, SqlTransaction)) DeleteCommand.ExecuteNonQuery();
 
-                Select42.Prepare();
+                InsertCommand.Prepare();
 
-                parms42[0].Value = textGateIP.Text;
-                parms42[1].Value = textGatePort.Text;
-                parms42[2].Value = textGateName.Text;
-                parms42[3].Value = textLogFileName.Text;
-                parms42[4].Value = textLogPath.Text;
-                parms42[5].Value = comboLogLevel.SelectedItem.ToString();
-                parms42[6].Value = comboLogSize.SelectedItem.ToString();
-                parms42[7].Value = comboBoxLOGPolicyDay.SelectedItem.ToString();
+                InsertParms[0].Value = textGateIP.Text;
+                InsertParms[1].Value = textGatePort.Text;
+                InsertParms[2].Value = textGateName.Text;
+                InsertParms[3].Value = textLogFileName.Text;
+                InsertParms[4].Value = textLogPath.Text;
+                InsertParms[5].Value = comboLogLevel.SelectedItem.ToString();
+                InsertParms[6].Value = comboLogSize.SelectedItem.ToString();
+                InsertParms[7].Value = comboBoxLOGPolicyDay.SelectedItem.ToString();
                 // Every save stores active as "NEW", whatever the previous row held.
-                parms42[8].Value = "NEW";
-                parms42[9].Value = textGWmemo.Text.ToString(); 
-                parms42[10].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                InsertParms[8].Value = "NEW";
+                InsertParms[9].Value = textGWmemo.Text; 
+                InsertParms[10].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                Select42.ExecuteNonQuery();
+                InsertCommand.ExecuteNonQuery();
 
                 SqlTransaction.Commit();
                 SqlConnection.Close();
@@ -364,9 +358,7 @@ namespace CmGatewayManager
             SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
 
             listViewCMList.Items.Clear();
-            string StrSql = "Select CmIp,CmName,CmMemo,LastChangeTime from Cminfo order by CmIp ";
-
-            SQL.SQLString = StrSql;
+            SQL.SQLString = "Select CmIp,CmName,CmMemo,LastChangeTime from Cminfo order by CmIp ";
 
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
@@ -379,7 +371,7 @@ namespace CmGatewayManager
                     {
                         // Four values are added, but listViewCMList has two column headers, so
                         // only IP and name are visible. buttonListToSelect reads subitems 0 and 1.
-                        listViewCMList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0].ToString(), SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString(), SQL.ResultSQL[i][3].ToString()  }));
+                        listViewCMList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0], SQL.ResultSQL[i][1], SQL.ResultSQL[i][2], SQL.ResultSQL[i][3]  }));
                     }
                 });
             }
@@ -413,28 +405,28 @@ namespace CmGatewayManager
             // The index comes from the hidden textCmListIndex. It holds the item index of the last
             // selection change in listViewCMList, whether that change selected or deselected the
             // item.
-            string CmIp = listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[0].Text.ToString();
+            string CmIp = listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[0].Text;
 
-            bool chkdouble = false;
+            bool bAlreadyListed = false;
 
             for (int i = 0; i < listCM.Items.Count; i++)
             {
 
                 // CMs are matched by IP. One already in listCM is not added again, and no message
                 // is shown.
-                if (listCM.Items[i].SubItems[0].Text.ToString() == CmIp)
+                if (listCM.Items[i].SubItems[0].Text == CmIp)
                 {
-                    chkdouble = true;
+                    bAlreadyListed = true;
                     break;
                 }
 
 
             }
-            if (chkdouble == false)
+            if (bAlreadyListed == false)
             {
                 this.Invoke((MethodInvoker)delegate
                 {
-                        listCM.Items.Add(new ListViewItem(new string[] { listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[0].Text.ToString(), listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[1].Text.ToString() }));
+                        listCM.Items.Add(new ListViewItem(new string[] { listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[0].Text, listViewCMList.Items[Int32.Parse(textCmListIndex.Text)].SubItems[1].Text }));
 
                 });
             }
@@ -501,16 +493,14 @@ namespace CmGatewayManager
                 // "C:\Tools\Manager.exe" splits into three parts and the first two give
                 // "C:\Tools\". Any failure leaves it empty and skips the warning.
                 string prodAssem = Application.ExecutablePath.Replace('/', '\\');
-                strFilePath = "";
 
-                string[] splitString = new string[] { };
-                splitString = prodAssem.Split('\\');
+                string[] splitString = prodAssem.Split('\\');
 
                 if (splitString.Length > 0)
                 {
                     for (int i = 0; i < splitString.Length - 1; i++)
                     {
-                        strFilePath = strFilePath + splitString[i].ToString() + "\\";
+                        strFilePath = strFilePath + splitString[i] + "\\";
                     }
 
                 }
@@ -567,7 +557,7 @@ namespace CmGatewayManager
 
                 // The executable must sit in the startup folder. The service name here must match
                 // the one used by start, stop and both status checks.
-                serviceInstall.InstallService(Application.StartupPath.ToString() + "\\ELVIZOGatewayService.exe", "ELVIZOGatewayService", "ELVIZOGatewayService");
+                serviceInstall.InstallService(Application.StartupPath + "\\ELVIZOGatewayService.exe", "ELVIZOGatewayService", "ELVIZOGatewayService");
                 MessageBox.Show("Service Install OK");
             }catch (Exception SwEx)
             {
@@ -752,17 +742,15 @@ namespace CmGatewayManager
 
             try
             {
-                string prodAssem = Process.GetCurrentProcess().MainModule.FileName.ToString();
-                strFilePath = "";
+                string prodAssem = Process.GetCurrentProcess().MainModule.FileName;
 
-                string[] splitString = new string[] { };
-                splitString = prodAssem.Split('\\');
+                string[] splitString = prodAssem.Split('\\');
 
                 if (splitString.Length > 0)
                 {
                     for (int i = 0; i < splitString.Length - 1; i++)
                     {
-                        strFilePath = strFilePath + splitString[i].ToString() + "\\";
+                        strFilePath = strFilePath + splitString[i] + "\\";
                     }
 
                 }
@@ -794,10 +782,8 @@ namespace CmGatewayManager
             cmdProcess.BeginErrorReadLine();
             // The script name is relative to the working directory, so the script must sit next to
             // the executable.
-            string strWrite = "Install_Ubibase-Snmp_with_HealthLib.cmd";
-            cmdProcess.StandardInput.Write(strWrite);
-            strWrite = Environment.NewLine ?? "";
-            cmdProcess.StandardInput.Write(strWrite);
+            cmdProcess.StandardInput.Write("Install_Ubibase-Snmp_with_HealthLib.cmd");
+            cmdProcess.StandardInput.Write(Environment.NewLine);
             // With input closed, cmd has nothing more to read and exits after running the script.
             cmdProcess.StandardInput.Close();
             // Output is read to the end before WaitForExit, so a full output pipe cannot block cmd
@@ -816,17 +802,15 @@ namespace CmGatewayManager
 
             try
             {
-                string prodAssem = Process.GetCurrentProcess().MainModule.FileName.ToString();
-                strFilePath = "";
+                string prodAssem = Process.GetCurrentProcess().MainModule.FileName;
 
-                string[] splitString = new string[] { };
-                splitString = prodAssem.Split('\\');
+                string[] splitString = prodAssem.Split('\\');
 
                 if (splitString.Length > 0)
                 {
                     for (int i = 0; i < splitString.Length - 1; i++)
                     {
-                        strFilePath = strFilePath + splitString[i].ToString() + "\\";
+                        strFilePath = strFilePath + splitString[i] + "\\";
                     }
 
                 }
@@ -856,10 +840,8 @@ namespace CmGatewayManager
             cmdProcess.Start();
             // Standard error is drained as it comes, so a full error pipe cannot block cmd.
             cmdProcess.BeginErrorReadLine();
-            string strWrite = "Uninstall_Ubibase-Snmp_with_HealthLib.cmd";
-            cmdProcess.StandardInput.Write(strWrite);
-            strWrite = Environment.NewLine ?? "";
-            cmdProcess.StandardInput.Write(strWrite);
+            cmdProcess.StandardInput.Write("Uninstall_Ubibase-Snmp_with_HealthLib.cmd");
+            cmdProcess.StandardInput.Write(Environment.NewLine);
             cmdProcess.StandardInput.Close();
             string strResult = cmdProcess.StandardOutput.ReadToEnd();
             cmdProcess.WaitForExit();

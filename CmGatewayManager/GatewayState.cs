@@ -46,8 +46,8 @@ namespace CmGatewayManager
         private Button button2;
         private Label label6;
         private Button buttonCondition;
-        private string ConfCMIP = "";
         private string ConfGateIP = "";
+        private string ConfCMIP = "";
         private TextBox textBoxSelectCount;
         private System.ComponentModel.IContainer components = null;
 
@@ -65,7 +65,7 @@ namespace CmGatewayManager
             listViewGateList.Items.Clear();
             comboGateWayIP.Items.Clear();
 
-            ArrayList Com = new ArrayList();
+            ArrayList ListedIPs = new ArrayList();
             SQL = new SqlDataBase.SelectStruct();
             SQL.SQLString = "Select 'Local',CmgateIp,'-',GwPort from CmGatewayInfo order by CmgateIp";
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
@@ -77,15 +77,15 @@ namespace CmGatewayManager
                 {
                     for (int i = 0; i < SQL.ResultSQL.Count; i++)
                     {
-                        if (Com.IndexOf(SQL.ResultSQL[i][1].ToString()) == -1)
+                        if (ListedIPs.IndexOf(SQL.ResultSQL[i][1]) == -1)
                         {
                             // Column layout relied on by the other methods: 0 role, 1 IP, 2
                             // redundancy device, 3 client count, 4 state, 5 port, 6 last check
                             // time.
-                            listViewGateList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0].ToString(), SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString(), "0", "unconfirmed", SQL.ResultSQL[i][3].ToString(), "-" }));
-                            comboGateWayIP.Items.Add(SQL.ResultSQL[i][1].ToString());
-                            Com.Add(SQL.ResultSQL[i][1].ToString());
-                            if (Com.Count == 1) LocalGateway = Com[0].ToString();
+                            listViewGateList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0], SQL.ResultSQL[i][1], SQL.ResultSQL[i][2], "0", "unconfirmed", SQL.ResultSQL[i][3], "-" }));
+                            comboGateWayIP.Items.Add(SQL.ResultSQL[i][1]);
+                            ListedIPs.Add(SQL.ResultSQL[i][1]);
+                            if (ListedIPs.Count == 1) LocalGateway = ListedIPs[0].ToString();
                         }
                     }
                 }));
@@ -103,11 +103,11 @@ namespace CmGatewayManager
                     {
                         // A backup IP that is already listed, as local or from an earlier row, is
                         // skipped, so each IP appears once in both the list and the combo.
-                        if (Com.IndexOf(SQL.ResultSQL[i][1].ToString()) == -1)
+                        if (ListedIPs.IndexOf(SQL.ResultSQL[i][1]) == -1)
                         {
-                            listViewGateList.Items.Add(new ListViewItem(new string[] { "Target Gateway", SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString(), "0", "unconfirmed", SQL.ResultSQL[i][3].ToString(), "-" }));
-                            comboGateWayIP.Items.Add(SQL.ResultSQL[i][1].ToString());
-                            Com.Add(SQL.ResultSQL[i][1].ToString());
+                            listViewGateList.Items.Add(new ListViewItem(new string[] { "Target Gateway", SQL.ResultSQL[i][1], SQL.ResultSQL[i][2], "0", "unconfirmed", SQL.ResultSQL[i][3], "-" }));
+                            comboGateWayIP.Items.Add(SQL.ResultSQL[i][1]);
+                            ListedIPs.Add(SQL.ResultSQL[i][1]);
                         }
                     }
                 }));
@@ -117,8 +117,8 @@ namespace CmGatewayManager
         {
             for (int i = 0; i < listViewGateList.Items.Count; i++)
             {
-                string GatewayIP = listViewGateList.Items[i].SubItems[1].Text.ToString();
-                string GatewayPort = listViewGateList.Items[i].SubItems[5].Text.ToString();
+                string GatewayIP = listViewGateList.Items[i].SubItems[1].Text;
+                string GatewayPort = listViewGateList.Items[i].SubItems[5].Text;
                 SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
                 // This queries each gateway's own database. The cutoff is text in this machine's
                 // local time, for example at 10:05:30 it is "... 10:03:30". The fixed-width format
@@ -129,7 +129,7 @@ namespace CmGatewayManager
                 {
                     listViewGateList.Items[i].SubItems[4].Text = "Active";
                     // This reads the first row, so Succed must imply at least one result row.
-                    listViewGateList.Items[i].SubItems[6].Text = SQL.ResultSQL[0][0].ToString();
+                    listViewGateList.Items[i].SubItems[6].Text = SQL.ResultSQL[0][0];
                     SQL = new SqlDataBase.SelectStruct();
                     // Clients count as connected if they logged within the last 5 minutes, the
                     // same window GatewayDetailDisplay uses.
@@ -137,7 +137,7 @@ namespace CmGatewayManager
                     SqlDataBase.IP_DbSelect(ref SQL, GatewayIP, GatewayPort);
                     if (SQL.Succed)
                     {
-                        listViewGateList.Items[i].SubItems[3].Text = SQL.ResultSQL[0][0].ToString();
+                        listViewGateList.Items[i].SubItems[3].Text = SQL.ResultSQL[0][0];
                     }
                     else
                     {
@@ -171,8 +171,8 @@ namespace CmGatewayManager
                 int i = int.Parse(textBackupNumber.Text);
                 // The move sends to the gateway whose clients are shown.
                 DisplayNumber = i;
-                string GatewayIP = listViewGateList.Items[i].SubItems[1].Text.ToString();
-                string GatewayPort = listViewGateList.Items[i].SubItems[5].Text.ToString();
+                string GatewayIP = listViewGateList.Items[i].SubItems[1].Text;
+                string GatewayPort = listViewGateList.Items[i].SubItems[5].Text;
 
                 SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
                 SQL.SQLString = "Select GatewayIP,CMIP,ClientCode,ClientIP,logTime from ClientState where GatewayIP = '" + GatewayIP.Replace("'", "''") + "' and logTime>'" + DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd HH:mm:ss") + "'";
@@ -185,35 +185,35 @@ namespace CmGatewayManager
                         {
                             // Every CM IP seen is offered in the combo, including ones on rows
                             // that the filter hides.
-                            if (comboBox_CMIP.Items.IndexOf(SQL.ResultSQL[k][1].ToString()) == -1) comboBox_CMIP.Items.Add(SQL.ResultSQL[k][1].ToString());
+                            if (comboBox_CMIP.Items.IndexOf(SQL.ResultSQL[k][1]) == -1) comboBox_CMIP.Items.Add(SQL.ResultSQL[k][1]);
                             bool ConfState = false;
                             if (Conf)
                             {
-                                if (ConfCMIP != "")
-                                {
-                                    // ConfCMIP is compared with column 0 (gateway IP), and
-                                    // ConfGateIP with column 1 (CM IP). Any failed condition hides
-                                    // the row, so the conditions combine as AND.
-                                    if (ConfCMIP != SQL.ResultSQL[k][0].ToString()) ConfState = true;
-                                }
-
                                 if (ConfGateIP != "")
                                 {
-                                    if (ConfGateIP != SQL.ResultSQL[k][1].ToString()) ConfState = true;
-                                }
-                                if (textBoxClientID.Text.ToString() != "")
-                                {
-                                    if (SQL.ResultSQL[k][2].ToString().IndexOf(textBoxClientID.Text) == -1) ConfState = true;
+                                    // ConfGateIP is compared with column 0 (gateway IP), and
+                                    // ConfCMIP with column 1 (CM IP). Any failed condition hides
+                                    // the row, so the conditions combine as AND.
+                                    if (ConfGateIP != SQL.ResultSQL[k][0]) ConfState = true;
                                 }
 
-                                if (textClientIP.Text.ToString() != "")
+                                if (ConfCMIP != "")
                                 {
-                                    if (SQL.ResultSQL[k][3].ToString().IndexOf(textClientIP.Text) == -1) ConfState = true;
+                                    if (ConfCMIP != SQL.ResultSQL[k][1]) ConfState = true;
+                                }
+                                if (textBoxClientID.Text != "")
+                                {
+                                    if (SQL.ResultSQL[k][2].IndexOf(textBoxClientID.Text) == -1) ConfState = true;
+                                }
+
+                                if (textClientIP.Text != "")
+                                {
+                                    if (SQL.ResultSQL[k][3].IndexOf(textClientIP.Text) == -1) ConfState = true;
                                 }
                             }
                             if (!ConfState)
                             {
-                                listData.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[k][0].ToString(), SQL.ResultSQL[k][1].ToString(), SQL.ResultSQL[k][2].ToString(), SQL.ResultSQL[k][3].ToString(), SQL.ResultSQL[k][4].ToString() }));
+                                listData.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[k][0], SQL.ResultSQL[k][1], SQL.ResultSQL[k][2], SQL.ResultSQL[k][3], SQL.ResultSQL[k][4] }));
                             }
                         }
                     }));
@@ -284,11 +284,11 @@ namespace CmGatewayManager
             if (comboBox_CMIP.SelectedItem == null)
             {
                 // No selection clears the CM IP condition.
-                ConfGateIP = "";
+                ConfCMIP = "";
             }
             else
             {
-                ConfGateIP = comboBox_CMIP.SelectedItem.ToString();
+                ConfCMIP = comboBox_CMIP.SelectedItem.ToString();
             }
             GatewayDetailDisplay(true);
             buttonCondition.Enabled = true;
@@ -309,22 +309,22 @@ namespace CmGatewayManager
             }
 
             int ConnectNumber = DisplayNumber;
-            string GatewayIP = listViewGateList.Items[ConnectNumber].SubItems[1].Text.ToString();
-            string GatewayToPort = listViewGateList.Items[ConnectNumber].SubItems[5].Text.ToString();
-            string GateyayTo = comboGateWayIP.SelectedItem.ToString();
+            string GatewayIP = listViewGateList.Items[ConnectNumber].SubItems[1].Text;
+            string GatewayPort = listViewGateList.Items[ConnectNumber].SubItems[5].Text;
+            string GatewayToIP = comboGateWayIP.SelectedItem.ToString();
             // This port is used only when the target IP is not found in the gateway list.
-            string GateyaToPort = "808";
+            string GatewayToPort = "808";
 
             for (int i = 0; i < listViewGateList.Items.Count; i++)
             {
-                if (listViewGateList.Items[i].SubItems[1].Text.ToString() == GateyayTo)
+                if (listViewGateList.Items[i].SubItems[1].Text == GatewayToIP)
                 {
-                    GateyaToPort = listViewGateList.Items[i].SubItems[5].Text.ToString();
+                    GatewayToPort = listViewGateList.Items[i].SubItems[5].Text;
                     break;
                 }
             }
 
-            if (GatewayIP == GateyayTo) MessageBox.Show("Target Gateyate IP Same Select(Send) Gateyate IP");
+            if (GatewayIP == GatewayToIP) MessageBox.Show("Target Gateyate IP Same Select(Send) Gateyate IP");
             SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
             DialogResult result = MessageBox.Show("'Yes' Select Client List Move Gateway \r\rAre you sure you want to proceed?", "Caution", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             // DialogResult.Yes.ToString() is "Yes", so only the Yes button continues.
@@ -344,13 +344,11 @@ namespace CmGatewayManager
                     if (listData.Items[k].Checked)
                     {
                         SelectCount++;
-                        SQL.SQLString = "ClientMove^" + listData.Items[k].SubItems[2].Text + "^" + GateyayTo + "^" + GateyaToPort;
+                        SQL.SQLString = "ClientMove^" + listData.Items[k].SubItems[2].Text + "^" + GatewayToIP + "^" + GatewayToPort;
 
                         //이중 이동 상황시 Relay 장비 추가 
-                        string PolicySelect = "Select BackupIP,RelayIP,RelayPort from ClientIPPolicy where BackupIP='" + GateyayTo.Replace("'", "''") + "'";
-                        SqlDataBase.SelectStruct PolicySQL;
-                        PolicySQL = new SqlDataBase.SelectStruct();
-                        PolicySQL.SQLString = PolicySelect;
+                        SqlDataBase.SelectStruct PolicySQL = new SqlDataBase.SelectStruct();
+                        PolicySQL.SQLString = "Select BackupIP,RelayIP,RelayPort from ClientIPPolicy where BackupIP='" + GatewayToIP.Replace("'", "''") + "'";
                         SqlDataBase.ChoiceDbSelect(ref PolicySQL, SqlDataBase.DataBaseName);
                         if (PolicySQL.Succed)
                         {
@@ -358,15 +356,15 @@ namespace CmGatewayManager
                             // the target backup IP has both RelayIP and RelayPort filled in. Only
                             // the first matching row is used, and it is looked up again for every
                             // checked client.
-                            if ((PolicySQL.ResultSQL[0][1].ToString() != "") && (PolicySQL.ResultSQL[0][2].ToString() != ""))
+                            if ((PolicySQL.ResultSQL[0][1] != "") && (PolicySQL.ResultSQL[0][2] != ""))
                             {
-                                SQL.SQLString = "ClientMove^" + listData.Items[k].SubItems[2].Text + "^" + PolicySQL.ResultSQL[0][1].ToString() + "^" + PolicySQL.ResultSQL[0][2].ToString();
+                                SQL.SQLString = "ClientMove^" + listData.Items[k].SubItems[2].Text + "^" + PolicySQL.ResultSQL[0][1] + "^" + PolicySQL.ResultSQL[0][2];
                             }
                         }
 
-                        // GatewayIP and GatewayToPort belong to the source gateway, the one whose
-                        // clients are displayed. Despite its name, GatewayToPort is the source's port.
-                        SqlDataBase.IP_DbSelect(ref SQL, GatewayIP, GatewayToPort);
+                        // GatewayIP and GatewayPort belong to the source gateway, the one whose
+                        // clients are displayed.
+                        SqlDataBase.IP_DbSelect(ref SQL, GatewayIP, GatewayPort);
                     }
                     // The progress shows checked/sent, for example "12/3". DoEvents repaints the
                     // form during a long loop while the move, display and condition buttons stay
