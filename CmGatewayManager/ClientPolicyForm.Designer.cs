@@ -21,8 +21,7 @@ namespace CmGatewayManager
 
             // ClientIPPolicy 를 ClientIPPolicy1 로 저장후
             DmlSQL = new CmGatewayManager.Class.SqlDataBase.DMLStruct();
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "CREATE TABLE [ClientIPPolicy1] (";
+            DmlSQL.SQLString = "CREATE TABLE [ClientIPPolicy1] (";
             DmlSQL.SQLString = DmlSQL.SQLString + "[CmgateIp] varchar(100) NOT NULL, ";
             DmlSQL.SQLString = DmlSQL.SQLString + "[BackupIP] varchar(100), ";
             DmlSQL.SQLString = DmlSQL.SQLString + "[BackupPort] varchar(100), ";
@@ -32,19 +31,16 @@ namespace CmGatewayManager
             DmlSQL.SQLString = DmlSQL.SQLString + "[LastChangeTime] varchar(20), ";
             DmlSQL.SQLString = DmlSQL.SQLString + " CONSTRAINT [] PRIMARY KEY ([CmgateIp], [BackupIP],[BackupPort],[RelayIP],[RelayPort] ));";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "INSERT INTO ClientIPPolicy1(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy";
+            DmlSQL.SQLString = "INSERT INTO ClientIPPolicy1(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
             // A failed copy leaves ClientIPPolicy and its rows as they are.
             if (!DmlSQL.Succed) return;
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "drop table ClientIPPolicy";
+            DmlSQL.SQLString = "drop table ClientIPPolicy";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
 
             // RelayIP,RelayPort 필드 컬럼을 추가하여 
             // ClientIPPolicy 테이블 생성
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "CREATE TABLE [ClientIPPolicy] (";
+            DmlSQL.SQLString = "CREATE TABLE [ClientIPPolicy] (";
             DmlSQL.SQLString = DmlSQL.SQLString + "[CmgateIp] varchar(100) NOT NULL, ";
             DmlSQL.SQLString = DmlSQL.SQLString + "[BackupIP] varchar(100), ";
             DmlSQL.SQLString = DmlSQL.SQLString + "[BackupPort] varchar(100), ";
@@ -54,31 +50,27 @@ namespace CmGatewayManager
             DmlSQL.SQLString = DmlSQL.SQLString + "[LastChangeTime] varchar(20), ";
             DmlSQL.SQLString = DmlSQL.SQLString + " CONSTRAINT [] PRIMARY KEY ([CmgateIp], [BackupIP],[BackupPort],[RelayIP],[RelayPort] ));";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "INSERT INTO ClientIPPolicy(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy1";
+            DmlSQL.SQLString = "INSERT INTO ClientIPPolicy(CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime) SELECT CmgateIp,BackupIP,BackupPort,RedundancyDEV,LastChangeTime FROM ClientIPPolicy1";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
             // A failed copy back keeps the rows in ClientIPPolicy1.
             if (!DmlSQL.Succed) return;
-            DmlSQL.SQLString = "";
-            DmlSQL.SQLString = DmlSQL.SQLString + "drop table ClientIPPolicy1";
+            DmlSQL.SQLString = "drop table ClientIPPolicy1";
             CmGatewayManager.Class.SqlDataBase.ChoiceDbDML(ref DmlSQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
 
 
         }
 
-        void isUpdateClientIPPolicy()
+        void EnsureClientIPPolicyRelayColumns()
         {
             bool is_yes_relay_field = false;
-            string SqlString = null;
-            SqlString = "pragma table_info(ClientIPPolicy)";
-            CmGatewayManager.Class.SqlDataBase.SelectStruct SQlSting_ = new CmGatewayManager.Class.SqlDataBase.SelectStruct();
-            SQlSting_.SQLString = SqlString;
-            CmGatewayManager.Class.SqlDataBase.ChoiceDbSelect(ref SQlSting_, CmGatewayManager.Class.SqlDataBase.DataBaseName);
-            if (SQlSting_.Succed)
+            CmGatewayManager.Class.SqlDataBase.SelectStruct SQL = new CmGatewayManager.Class.SqlDataBase.SelectStruct();
+            SQL.SQLString = "pragma table_info(ClientIPPolicy)";
+            CmGatewayManager.Class.SqlDataBase.ChoiceDbSelect(ref SQL, CmGatewayManager.Class.SqlDataBase.DataBaseName);
+            if (SQL.Succed)
             {
-                for (int i = 0; i < SQlSting_.ResultSQL.Count; i++)
+                for (int i = 0; i < SQL.ResultSQL.Count; i++)
                 {
-                    if (SQlSting_.ResultSQL[i][1].ToString().IndexOf("RelayIP") != -1)
+                    if (SQL.ResultSQL[i][1].IndexOf("RelayIP") != -1)
                     {
                         is_yes_relay_field = true;
                         break;

@@ -7,20 +7,19 @@ namespace CmGatewayManager
 {
     public partial class ClientPolicyForm : Form
     {
-        void DisplayTenantView(string CmIP)
+        void DisplayTenantView(string CmIpCondition)
         {
             Class.SqlDataBase.SelectStruct SQL;
             // Runs the relay-column check before any query that reads RelayIP or RelayPort.
-            // DisplayGatename calls this method before DisplayBackupView, so the ClientIPPolicy
+            // DisplayGateway calls this method before DisplayBackupView, so the ClientIPPolicy
             // table is upgraded before that select runs.
-            isUpdateClientIPPolicy();
+            EnsureClientIPPolicyRelayColumns();
             listTenant.Items.Clear();
 
-            // CmIP is a ready-made condition from DisplayGatename, such as "(CmIP ='a' Or CmIP
+            // CmIpCondition is a ready-made condition from DisplayGateway, such as "(CmIP ='a' Or CmIP
             // ='b' )", with its quotes already doubled. It goes in as it is.
-            string queryText = "Select CmIP,SerialNumber,TenantCode,CompanyName,CmMwmo,LastChangeTime from TenantInfo where " + CmIP + " order by SerialNumber,TenantCode ";
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select CmIP,SerialNumber,TenantCode,CompanyName,CmMwmo,LastChangeTime from TenantInfo where " + CmIpCondition + " order by SerialNumber,TenantCode ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
@@ -28,7 +27,7 @@ namespace CmGatewayManager
                 {
                     for (int i = 0; i < SQL.ResultSQL.Count; i++)
                     {
-                        listTenant.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0].ToString(), SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString(), SQL.ResultSQL[i][3].ToString(), SQL.ResultSQL[i][4].ToString(), SQL.ResultSQL[i][5].ToString() }));
+                        listTenant.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][0], SQL.ResultSQL[i][1], SQL.ResultSQL[i][2], SQL.ResultSQL[i][3], SQL.ResultSQL[i][4], SQL.ResultSQL[i][5] }));
 
                     }
                 }));
@@ -36,15 +35,14 @@ namespace CmGatewayManager
 
 
         }
-        void DisplayBackupView(string CmIP)
+        void DisplayBackupView(string GateIP)
         {
             Class.SqlDataBase.SelectStruct SQL;
             ListGatewayBackupIpList.Items.Clear();
             // Single quotes are doubled so that an address containing one stays inside the SQL
             // literal.
-            string queryText = "Select CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime from ClientIPPolicy where CmgateIp='" + CmIP.Replace("'", "''") + "' order by BackupIP ";
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime from ClientIPPolicy where CmgateIp='" + GateIP.Replace("'", "''") + "' order by BackupIP ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
@@ -55,7 +53,7 @@ namespace CmGatewayManager
                         // Leaves out CmgateIp. The subitems are 0 BackupIP, 1 BackupPort, 2
                         // RedundancyDEV, 3 RelayIP, 4 RelayPort, 5 LastChangeTime, and the add,
                         // select and save code all rely on these indices.
-                        ListGatewayBackupIpList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][1].ToString(), SQL.ResultSQL[i][2].ToString(), SQL.ResultSQL[i][3].ToString(),SQL.ResultSQL[i][4].ToString(), SQL.ResultSQL[i][5].ToString(), SQL.ResultSQL[i][6].ToString() }));
+                        ListGatewayBackupIpList.Items.Add(new ListViewItem(new string[] { SQL.ResultSQL[i][1], SQL.ResultSQL[i][2], SQL.ResultSQL[i][3],SQL.ResultSQL[i][4], SQL.ResultSQL[i][5], SQL.ResultSQL[i][6] }));
 
                     }
                 }));
@@ -67,16 +65,15 @@ namespace CmGatewayManager
             textBoxVCpbxIp.Text = "";
             textBoxVCpbxPort.Text = "";
 
-            string queryText = "Select CmgateIp,VcIP,VcPort  from ClientIpPolicy_VC_IP  where CmgateIp='" + GateIP.Replace("'", "''") + "' order by CmgateIp ";
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select CmgateIp,VcIP,VcPort  from ClientIpPolicy_VC_IP  where CmgateIp='" + GateIP.Replace("'", "''") + "' order by CmgateIp ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
                 // Only the first returned row is read.
-                textBoxVCpbxIp.Text = SQL.ResultSQL[0][1].ToString();
-                textBoxVCpbxPort.Text = SQL.ResultSQL[0][2].ToString();
+                textBoxVCpbxIp.Text = SQL.ResultSQL[0][1];
+                textBoxVCpbxPort.Text = SQL.ResultSQL[0][2];
 
             }
 
@@ -85,43 +82,41 @@ namespace CmGatewayManager
         void displayGateName(string GateIP)
         {
             textGateName.Text = "";
-            string queryText = "Select CmGatewayName  from CmGatewayInfo  where CmgateIp='" + GateIP.Replace("'", "''") + "' order by CmgateIp ";
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select CmGatewayName  from CmGatewayInfo  where CmgateIp='" + GateIP.Replace("'", "''") + "' order by CmgateIp ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
 
             if (SQL.Succed)
             {
-                textGateName.Text = SQL.ResultSQL[0][0].ToString();
+                textGateName.Text = SQL.ResultSQL[0][0];
 
             }
         }
-        void DisplayGatename(string GateIP)
+        void DisplayGateway(string GateIP)
         {
-            string queryText = "Select a.CmgateIp,a.CmIp,b.CmName  from GWCMList as a, cminfo as b where a.CmIp=b.CmIp and a.CmgateIp='" + GateIP.Replace("'", "''") + "' order by a.CmgateIp ";
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select a.CmgateIp,a.CmIp,b.CmName  from GWCMList as a, cminfo as b where a.CmIp=b.CmIp and a.CmgateIp='" + GateIP.Replace("'", "''") + "' order by a.CmgateIp ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
-            string CMIp = "(";
+            string CmIpCondition = "(";
             if (SQL.Succed)
             {
-                textGateName.Text = SQL.ResultSQL[0][2].ToString();
+                textGateName.Text = SQL.ResultSQL[0][2];
                 // displayGateName clears the box and then fills it with CmGatewayName. The CmName
                 // written just above is therefore replaced, and the box ends with the gateway name
                 // or empty.
                 displayGateName(GateIP);
                 for (int i = 0; i < SQL.ResultSQL.Count; i++) {
-                    CMIp = CMIp + "CmIP ='" + SQL.ResultSQL[i][1].ToString().Replace("'", "''") + "' Or ";
+                    CmIpCondition = CmIpCondition + "CmIP ='" + SQL.ResultSQL[i][1].Replace("'", "''") + "' Or ";
                 }
             }
-            if (CMIp != "(") {
+            if (CmIpCondition != "(") {
                 // Drops the trailing "Or " (three characters) and closes the group. "(CmIP ='a' Or
                 // CmIP ='b' Or " becomes "(CmIP ='a' Or CmIP ='b' )".
-                CMIp = CMIp.Substring(0, CMIp.Length - 3) + ")";
+                CmIpCondition = CmIpCondition.Substring(0, CmIpCondition.Length - 3) + ")";
             }
-            DisplayTenantView(CMIp);
+            DisplayTenantView(CmIpCondition);
 
             DisplayBackupView(GateIP);
             DisplayVCIp(GateIP);
@@ -131,16 +126,15 @@ namespace CmGatewayManager
         {
             comboGateWayIP.Items.Clear();
 
-            string queryText = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp ";
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = queryText;
+            SQL.SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
                 for (int i = 0; i < SQL.ResultSQL.Count; i++)
                 {
-                    comboGateWayIP.Items.Add(SQL.ResultSQL[i][0].ToString());
+                    comboGateWayIP.Items.Add(SQL.ResultSQL[i][0]);
                 }
             }
             // The SelectedIndexChanged handler does nothing, so the first gateway is loaded by the
@@ -148,7 +142,7 @@ namespace CmGatewayManager
             if (comboGateWayIP.Items.Count > 0) comboGateWayIP.SelectedIndex = 0;
             if (comboGateWayIP.SelectedItem != null)
             {
-                DisplayGatename(comboGateWayIP.SelectedItem.ToString());
+                DisplayGateway(comboGateWayIP.SelectedItem.ToString());
             }
         }
 
@@ -166,8 +160,7 @@ namespace CmGatewayManager
 
             try
             {
-                string InsertQuery = "INSERT INTO ClientIpPolicy_VC_IP (CmgateIp,VcIP,VcPort,LastChangeTime) VALUES (@CmgateIp,@VcIP,@VcPort,@LastChangeTime)";
-                SQLiteCommand Insertcmd = new SQLiteCommand(InsertQuery, Connect);
+                SQLiteCommand Insertcmd = new SQLiteCommand("INSERT INTO ClientIpPolicy_VC_IP (CmgateIp,VcIP,VcPort,LastChangeTime) VALUES (@CmgateIp,@VcIP,@VcPort,@LastChangeTime)", Connect);
                 Insertcmd.CommandType = CommandType.Text;
                 // A timeout of 0 means the command waits without limit.
                 Insertcmd.CommandTimeout = 0;
@@ -185,8 +178,8 @@ namespace CmGatewayManager
                 Insertcmd.Prepare();
 
                 paramcoll["@CmgateIp"].Value = comboGateWayIP.SelectedItem.ToString();
-                paramcoll["@VcIP"].Value = textBoxVCpbxIp.Text.ToString();
-                paramcoll["@VcPort"].Value = textBoxVCpbxPort.Text.ToString();
+                paramcoll["@VcIP"].Value = textBoxVCpbxIp.Text;
+                paramcoll["@VcPort"].Value = textBoxVCpbxPort.Text;
                 paramcoll["@LastChangeTime"].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 Insertcmd.ExecuteNonQuery();
 
@@ -212,7 +205,7 @@ namespace CmGatewayManager
                 return;
             }
             string IP = textBoxBackupIP.Text;
-            bool IpState=false;
+            bool IpFound=false;
             for (int i = 0; i < ListGatewayBackupIpList.Items.Count; i++)
             {
                 // The match key is backup IP, backup port, relay IP and relay port, the same
@@ -220,25 +213,25 @@ namespace CmGatewayManager
                 // its redundancy and time, so no second row with that key is added here.
                 if (ListGatewayBackupIpList.Items[i].SubItems[0].Text == textBoxBackupIP.Text && ListGatewayBackupIpList.Items[i].SubItems[1].Text == textBoxBackupPort.Text && ListGatewayBackupIpList.Items[i].SubItems[3].Text == textBoxRelayIP.Text && ListGatewayBackupIpList.Items[i].SubItems[4].Text == textBoxRelayPort.Text)
                 {
-                    IpState = true;
-                    string OnOff = "Geo Redundancy";
-                    if (checkBoxGeoRedundancy.Checked == false) OnOff = "Local Redundancy";
+                    IpFound = true;
+                    string Redundancy = "Geo Redundancy";
+                    if (checkBoxGeoRedundancy.Checked == false) Redundancy = "Local Redundancy";
                     ListGatewayBackupIpList.Items[i].SubItems[0].Text = textBoxBackupIP.Text; 
                     ListGatewayBackupIpList.Items[i].SubItems[1].Text = textBoxBackupPort.Text;
-                    ListGatewayBackupIpList.Items[i].SubItems[2].Text = OnOff;
+                    ListGatewayBackupIpList.Items[i].SubItems[2].Text = Redundancy;
                     ListGatewayBackupIpList.Items[i].SubItems[3].Text = textBoxRelayIP.Text;
                     ListGatewayBackupIpList.Items[i].SubItems[4].Text = textBoxRelayPort.Text;
                     ListGatewayBackupIpList.Items[i].SubItems[5].Text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     break;
                 }
             }
-            if (!IpState)
+            if (!IpFound)
             {
                 string RedundancyDev = "Geo Redundancy";
                 if (checkBoxGeoRedundancy.Checked == false) RedundancyDev = "Local Redundancy";
                 this.Invoke(new MethodInvoker(() =>
                 {
-                ListGatewayBackupIpList.Items.Add(new ListViewItem(new string[] { IP.ToString(), textBoxBackupPort.Text.ToString(), RedundancyDev,textBoxRelayIP.Text,textBoxRelayPort.Text,DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }));
+                ListGatewayBackupIpList.Items.Add(new ListViewItem(new string[] { IP, textBoxBackupPort.Text, RedundancyDev,textBoxRelayIP.Text,textBoxRelayPort.Text,DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }));
                 }));
                 // The inputs are cleared only after a new row is added. After an update of a
                 // matching row they keep their values.
@@ -317,8 +310,7 @@ namespace CmGatewayManager
 
             try
             {
-                string InsertQuery = "INSERT INTO ClientIPPolicy (CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime) VALUES (@CmgateIp,@BackupIP,@BackupPort,@RedundancyDEV,@RelayIP,@RelayPort,@LastChangeTime)";
-                SQLiteCommand Insertcmd = new SQLiteCommand(InsertQuery, Connect);
+                SQLiteCommand Insertcmd = new SQLiteCommand("INSERT INTO ClientIPPolicy (CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort,LastChangeTime) VALUES (@CmgateIp,@BackupIP,@BackupPort,@RedundancyDEV,@RelayIP,@RelayPort,@LastChangeTime)", Connect);
                 Insertcmd.CommandType = CommandType.Text;
                 Insertcmd.CommandTimeout = 0;
                 SQLiteParameterCollection paramcoll = Insertcmd.Parameters;
@@ -338,11 +330,11 @@ namespace CmGatewayManager
                 for (int i = 0; i < ListGatewayBackupIpList.Items.Count; i++)
                 {
                     paramcoll["@CmgateIp"].Value = comboGateWayIP.SelectedItem.ToString();
-                    paramcoll["@BackupIP"].Value = ListGatewayBackupIpList.Items[i].SubItems[0].Text.ToString();
-                    paramcoll["@BackupPort"].Value = ListGatewayBackupIpList.Items[i].SubItems[1].Text.ToString();
-                    paramcoll["@RedundancyDEV"].Value = ListGatewayBackupIpList.Items[i].SubItems[2].Text.ToString();
-                    paramcoll["@RelayIP"].Value = ListGatewayBackupIpList.Items[i].SubItems[3].Text.ToString();
-                    paramcoll["@RelayPort"].Value = ListGatewayBackupIpList.Items[i].SubItems[4].Text.ToString();
+                    paramcoll["@BackupIP"].Value = ListGatewayBackupIpList.Items[i].SubItems[0].Text;
+                    paramcoll["@BackupPort"].Value = ListGatewayBackupIpList.Items[i].SubItems[1].Text;
+                    paramcoll["@RedundancyDEV"].Value = ListGatewayBackupIpList.Items[i].SubItems[2].Text;
+                    paramcoll["@RelayIP"].Value = ListGatewayBackupIpList.Items[i].SubItems[3].Text;
+                    paramcoll["@RelayPort"].Value = ListGatewayBackupIpList.Items[i].SubItems[4].Text;
                     // "yyyy-MM-dd HH:mm:ss" is 19 characters, which fits the varchar(20)
                     // LastChangeTime column. Every row in one save gets its own DateTime.Now.
                     paramcoll["@LastChangeTime"].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -377,7 +369,7 @@ namespace CmGatewayManager
                 buttonUpdateTable.Visible = true;
                 return;
             }
-            // Unlike the check in isUpdateClientIPPolicy, this rebuild always runs. It copies only
+            // Unlike the check in EnsureClientIPPolicyRelayColumns, this rebuild always runs. It copies only
             // CmgateIp, BackupIP, BackupPort, RedundancyDEV and LastChangeTime, so relay values
             // are not carried over.
             ChangeTableClientIPPolicy();

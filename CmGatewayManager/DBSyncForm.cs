@@ -61,10 +61,8 @@ namespace CmGatewayManager
             Class.SqlDataBase.SelectStruct SQL;
             comboGateWayIP.Items.Clear();
 
-            string Query = "Select CmgateIp from CmGatewayInfo order by CmgateIp ";
-
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = Query;
+            SQL.SQLString = "Select CmgateIp from CmGatewayInfo order by CmgateIp ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
@@ -74,7 +72,7 @@ namespace CmGatewayManager
                 {
                     for (int i = 0; i < SQL.ResultSQL.Count; i++)
                     {
-                        comboGateWayIP.Items.Add(SQL.ResultSQL[i][0].ToString());
+                        comboGateWayIP.Items.Add(SQL.ResultSQL[i][0]);
                     }
                 }));
             }
@@ -88,10 +86,8 @@ namespace CmGatewayManager
             Class.SqlDataBase.SelectStruct SQL;
             comboBoxDBTablename.Items.Clear();
 
-            string Query = "Select Sync_tablename from SyncTableName order by Sync_tablename ";
-
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = Query;
+            SQL.SQLString = "Select Sync_tablename from SyncTableName order by Sync_tablename ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
@@ -99,7 +95,7 @@ namespace CmGatewayManager
                 {
                     for (int i = 0; i < SQL.ResultSQL.Count; i++)
                     {
-                        comboBoxDBTablename.Items.Add(SQL.ResultSQL[i][0].ToString());
+                        comboBoxDBTablename.Items.Add(SQL.ResultSQL[i][0]);
                     }
                 }));
             }
@@ -137,16 +133,15 @@ namespace CmGatewayManager
             if (comboGateWayIP.Enabled)
             {
                 comboGateWayIP.Enabled = false;
-                string Sql = "Select CmGatewayName from CmGatewayInfo where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString()) + "'";
 
                 Class.SqlDataBase.SelectStruct SQL;
                 SQL = new Class.SqlDataBase.SelectStruct();
-                SQL.SQLString = Sql;
+                SQL.SQLString = "Select CmGatewayName from CmGatewayInfo where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString()) + "'";
                 Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
                 if (SQL.Succed)
                 {
                     // Only the first row of the result is read.
-                    textGateName.Text = SQL.ResultSQL[0][0].ToString();
+                    textGateName.Text = SQL.ResultSQL[0][0];
                 }
 
                 comboGateWayIP.Enabled = true;
@@ -164,15 +159,14 @@ namespace CmGatewayManager
             if (comboBoxDBTablename.Enabled)
             {
                 comboBoxDBTablename.Enabled = false;
-                string Sql = "Select SyncTableMemo from SyncTableName where Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString()) + "'";
 
                 Class.SqlDataBase.SelectStruct SQL;
                 SQL = new Class.SqlDataBase.SelectStruct();
-                SQL.SQLString = Sql;
+                SQL.SQLString = "Select SyncTableMemo from SyncTableName where Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString()) + "'";
                 Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
                 if (SQL.Succed)
                 {
-                    textSyncMemo.Text = SQL.ResultSQL[0][0].ToString();
+                    textSyncMemo.Text = SQL.ResultSQL[0][0];
                 }
                 comboBoxDBTablename.Enabled = true;
             }
@@ -187,10 +181,8 @@ namespace CmGatewayManager
             System.Data.SQLite.SQLiteConnection sqlite3Connection = new System.Data.SQLite.SQLiteConnection(Class.SqlDataBase.DataBaseName);
             try
             {
-                string Sql = "INSERT INTO DBSync (CmgateIp,SyncGateWayIP,RedundancyDEV,Sync_tablename,CyclicTime,LastChangeTime) "
-                    + "VALUES (@CmgateIp,@SyncGateWayIP,@RedundancyDEV,@Sync_tablename,@CyclicTime,@LastChangeTime)";
-
-                System.Data.SQLite.SQLiteCommand sqlite3CommandObj = new System.Data.SQLite.SQLiteCommand(Sql, sqlite3Connection);
+                System.Data.SQLite.SQLiteCommand sqlite3CommandObj = new System.Data.SQLite.SQLiteCommand("INSERT INTO DBSync (CmgateIp,SyncGateWayIP,RedundancyDEV,Sync_tablename,CyclicTime,LastChangeTime) "
+                    + "VALUES (@CmgateIp,@SyncGateWayIP,@RedundancyDEV,@Sync_tablename,@CyclicTime,@LastChangeTime)", sqlite3Connection);
                 sqlite3CommandObj.CommandType = CommandType.Text;
                 sqlite3CommandObj.CommandTimeout = 0;
 
@@ -276,10 +268,8 @@ namespace CmGatewayManager
             listData.Items.Clear();
 
             // The column order here fixes the subitem indexes used in the list selection handler.
-            string Query = "Select CmgateIp,SyncGateWayIP,RedundancyDEV,Sync_tablename,CyclicTime,SyncState,LastChangeTime from DBSync order by  CmgateIp,SyncGateWayIP,Sync_tablename ";
-
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = Query;
+            SQL.SQLString = "Select CmgateIp,SyncGateWayIP,RedundancyDEV,Sync_tablename,CyclicTime,SyncState,LastChangeTime from DBSync order by  CmgateIp,SyncGateWayIP,Sync_tablename ";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
@@ -288,13 +278,13 @@ namespace CmGatewayManager
                     for (int i = 0; i < SQL.ResultSQL.Count; i++)
                     {
                         listData.Items.Add(new ListViewItem(new string[] {
-                              SQL.ResultSQL[i][0].ToString()
-                            , SQL.ResultSQL[i][1].ToString()
-                            , SQL.ResultSQL[i][2].ToString()
-                            , SQL.ResultSQL[i][3].ToString()
-                            , SQL.ResultSQL[i][4].ToString()
-                            , SQL.ResultSQL[i][5].ToString()
-                            , SQL.ResultSQL[i][6].ToString()
+                              SQL.ResultSQL[i][0]
+                            , SQL.ResultSQL[i][1]
+                            , SQL.ResultSQL[i][2]
+                            , SQL.ResultSQL[i][3]
+                            , SQL.ResultSQL[i][4]
+                            , SQL.ResultSQL[i][5]
+                            , SQL.ResultSQL[i][6]
                         }));
                     }
                 }));
@@ -337,14 +327,12 @@ namespace CmGatewayManager
             // A DBSync row is identified by local gateway IP, sync gateway IP and table name
             // together. A successful select here is taken to mean such a row exists, and it is
             // updated; otherwise a new row is inserted.
-            string Sql = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString())
-                + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text.ToString())
-                + "'  and Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString())
-                + "' limit 1";
-
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = Sql;
+            SQL.SQLString = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString())
+                + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text)
+                + "'  and Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString())
+                + "' limit 1";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
 
             if (SQL.Succed)
@@ -367,7 +355,7 @@ namespace CmGatewayManager
                 DML.SQLString = DML.SQLString + "LastChangeTime ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
 
                 DML.SQLString = DML.SQLString + " where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString())
-                    + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text.ToString())
+                    + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text)
                     + "'  and Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString()) + "'";
 
                 Class.SqlDataBase.ChoiceDbDML(ref DML, Class.SqlDataBase.DataBaseName);
@@ -416,26 +404,24 @@ namespace CmGatewayManager
         /// <summary>
         /// DB Sync 삭제
         /// </summary>
-        private void DeleteTenant()
+        private void DeleteDBSync()
         {
             // The row to delete comes from the current input values, not from the list selection.
             // The list handler copies the selected row into these inputs. A combo with nothing
             // selected gives "", which matches no row.
-            string Sql = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(Convert.ToString(comboGateWayIP.SelectedItem))
-                + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text.ToString())
-                + "'  and Sync_tablename = '" + SqlText(Convert.ToString(comboBoxDBTablename.SelectedItem))
-                + "' limit 1";
-
             Class.SqlDataBase.SelectStruct SQL;
             SQL = new Class.SqlDataBase.SelectStruct();
-            SQL.SQLString = Sql;
+            SQL.SQLString = "Select CmgateIp from DBSync where CmgateIp = '" + SqlText(Convert.ToString(comboGateWayIP.SelectedItem))
+                + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text)
+                + "'  and Sync_tablename = '" + SqlText(Convert.ToString(comboBoxDBTablename.SelectedItem))
+                + "' limit 1";
             Class.SqlDataBase.ChoiceDbSelect(ref SQL, Class.SqlDataBase.DataBaseName);
             if (SQL.Succed)
             {
                 Class.SqlDataBase.DMLStruct DML;
                 DML = new Class.SqlDataBase.DMLStruct();
                 DML.SQLString = "delete from DBSync  where CmgateIp = '" + SqlText(comboGateWayIP.SelectedItem.ToString())
-                    + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text.ToString())
+                    + "'  and SyncGateWayIP = '" + SqlText(textBoxBackupIP.Text)
                     + "'  and Sync_tablename = '" + SqlText(comboBoxDBTablename.SelectedItem.ToString()) + "'";
 
                 Class.SqlDataBase.ChoiceDbDML(ref DML, Class.SqlDataBase.DataBaseName);
@@ -467,7 +453,7 @@ namespace CmGatewayManager
             int delindex = 0;
             if (listData.SelectedItems.Count > 0)
                 delindex = listData.SelectedItems[0].Index;
-            DeleteTenant();
+            DeleteDBSync();
 
             if (listData.Items.Count > 0)
             {

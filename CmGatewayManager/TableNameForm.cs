@@ -46,11 +46,11 @@ namespace CmGatewayManager
         /// Inserts one row from the text boxes using bound parameters, so no quote escaping is
         /// needed. Any exception makes it return false, and the caller then skips the reload.
         /// </summary>
-        private bool InsertTenant()
+        private bool InsertTableName()
         {
             SQLiteTransaction sQLiteTransaction = null;
             SQLiteConnection sQLiteConnection = new SQLiteConnection(SqlDataBase.DataBaseName);
-            bool flag;
+            bool inserted;
             try
             {
                 SQLiteCommand sQLiteCommand = new SQLiteCommand("INSERT INTO SyncTableName (Sync_tablename,SyncTableMemo,LastChangeTime) VALUES (@Sync_tablename,@SyncTableMemo,@LastChangeTime)", sQLiteConnection)
@@ -69,14 +69,14 @@ namespace CmGatewayManager
                 // becomes visible only at Commit.
                 sQLiteCommand.Transaction = sQLiteTransaction;
                 sQLiteCommand.Prepare();
-                parameters[0].Value = (string)this.textTableName.Text;
-                parameters[1].Value = (string)this.textSyncMemo.Text;
-                parameters[2].Value = (string)DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                parameters[0].Value = this.textTableName.Text;
+                parameters[1].Value = this.textSyncMemo.Text;
+                parameters[2].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 sQLiteCommand.ExecuteNonQuery();
                 sQLiteTransaction.Commit();
                 sQLiteConnection.Close();
                 sQLiteCommand.Dispose();
-                flag = true;
+                inserted = true;
             }
             catch (Exception)
             {
@@ -84,9 +84,9 @@ namespace CmGatewayManager
                 // held.
                 if (sQLiteTransaction != null) sQLiteTransaction.Dispose();
                 sQLiteConnection.Close();
-                flag = false;
+                inserted = false;
             }
-            return flag;
+            return inserted;
         }
 
         private void ClearText()
@@ -95,13 +95,12 @@ namespace CmGatewayManager
             this.textSyncMemo.Text = "";
         }
 
-        private void DeleteTenant()
+        private void DeleteTableName()
         {
             // Single quotes are doubled so the name matches literally, e.g. a'b becomes 'a''b'.
-            string str = "Select Sync_tablename from SyncTableName where Sync_tablename = '" + this.textTableName.Text.Replace("'", "''") + "'  limit 1";
             SqlDataBase.SelectStruct selectStruct = new SqlDataBase.SelectStruct()
             {
-                SQLString = str
+                SQLString = "Select Sync_tablename from SyncTableName where Sync_tablename = '" + this.textTableName.Text.Replace("'", "''") + "'  limit 1"
             };
             SqlDataBase.ChoiceDbSelect(ref selectStruct, SqlDataBase.DataBaseName);
             // Here, Succed being false is treated as "no matching row".
@@ -128,10 +127,9 @@ namespace CmGatewayManager
         {
             this.ClearText();
             this.listData.Items.Clear();
-            string str = "Select Sync_tablename,SyncTableMemo,LastChangeTime from SyncTableName order by Sync_tablename ";
             SqlDataBase.SelectStruct selectStruct = new SqlDataBase.SelectStruct()
             {
-                SQLString = str
+                SQLString = "Select Sync_tablename,SyncTableMemo,LastChangeTime from SyncTableName order by Sync_tablename "
             };
             SqlDataBase.ChoiceDbSelect(ref selectStruct, SqlDataBase.DataBaseName);
             if (selectStruct.Succed)
@@ -142,7 +140,7 @@ namespace CmGatewayManager
                 {
                     for (int i = 0; i < selectStruct.ResultSQL.Count; i++)
                     {
-                        this.listData.Items.Add(new ListViewItem(new string[] { selectStruct.ResultSQL[i][0].ToString(), selectStruct.ResultSQL[i][1].ToString(), selectStruct.ResultSQL[i][2].ToString() }));
+                        this.listData.Items.Add(new ListViewItem(new string[] { selectStruct.ResultSQL[i][0], selectStruct.ResultSQL[i][1], selectStruct.ResultSQL[i][2] }));
                     }
                 }));
             }
@@ -161,13 +159,12 @@ namespace CmGatewayManager
                 MessageBox.Show("Table Name Space No Save !!");
                 return;
             }
-            string str = "Select Sync_tablename from SyncTableName where Sync_tablename = '" + this.textTableName.Text.Replace("'", "''") + "'  limit 1";
             SqlDataBase.SelectStruct selectStruct = new SqlDataBase.SelectStruct()
             {
-                SQLString = str
+                SQLString = "Select Sync_tablename from SyncTableName where Sync_tablename = '" + this.textTableName.Text.Replace("'", "''") + "'  limit 1"
             };
             SqlDataBase.ChoiceDbSelect(ref selectStruct, SqlDataBase.DataBaseName);
-            bool flag = true;
+            bool saved = true;
             // A matching row gets only its memo and LastChangeTime rewritten; the name stays as it
             // is.
             if (selectStruct.Succed)
@@ -183,18 +180,18 @@ namespace CmGatewayManager
                 }
                 else
                 {
-                    flag = false;
+                    saved = false;
                 }
             }
-            else if (this.InsertTenant())
+            else if (this.InsertTableName())
             {
                 this.DisplayView();
             }
             else
             {
-                flag = false;
+                saved = false;
             }
-            MessageBox.Show(flag ? "It has been saved." : "save SyncTableName Fail ");
+            MessageBox.Show(saved ? "It has been saved." : "save SyncTableName Fail ");
         }
 
         private void ButtonDelete_Click(object sender, EventArgs e)
@@ -207,7 +204,7 @@ namespace CmGatewayManager
             {
                 selectedIndex = this.listData.SelectedItems[0].Index;
             }
-            this.DeleteTenant();
+            this.DeleteTableName();
             if (this.listData.Items.Count > 0)
             {
                 if (selectedIndex + 1 >= this.listData.Items.Count)
@@ -230,10 +227,10 @@ namespace CmGatewayManager
         {
             // This event fires on deselection as well as selection, and e.IsSelected is not
             // checked, so deselecting a row also copies it into the text boxes.
-            if (this.listData.Items[e.ItemIndex].SubItems[0].Text.ToString() != "")
+            if (this.listData.Items[e.ItemIndex].SubItems[0].Text != "")
             {
-                this.textTableName.Text = this.listData.Items[e.ItemIndex].SubItems[0].Text.ToString();
-                this.textSyncMemo.Text = this.listData.Items[e.ItemIndex].SubItems[1].Text.ToString();
+                this.textTableName.Text = this.listData.Items[e.ItemIndex].SubItems[0].Text;
+                this.textSyncMemo.Text = this.listData.Items[e.ItemIndex].SubItems[1].Text;
                 return;
             }
             MessageBox.Show("Fail Table Name Select");
