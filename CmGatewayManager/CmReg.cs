@@ -21,10 +21,10 @@ namespace CmGatewayManager
 
 
         /// <summary>
-        /// [insert] Tenant
+        /// [insert] CM
         /// </summary>
         /// <returns>성공:'True' 실패:'False'</returns>
-        private bool InsertTenant()
+        private bool InsertCm()
         {
             System.Data.SQLite.SQLiteTransaction tran = null;
             System.Data.SQLite.SQLiteConnection cn = new System.Data.SQLite.SQLiteConnection(SqlDataBase.DataBaseName);
@@ -96,24 +96,18 @@ namespace CmGatewayManager
             textCmMwmo.Text = "";
         }
 
-        private void DeleteTenant()
+        private void DeleteCm()
         {
 
          
 
-            string strCmIp = "Select CmIp from Cminfo where CmIp = '" + EscapeSql(textCmIP.Text) + "'  limit 1";
-
-
-            SqlDataBase.SelectStruct SQL;
-            SQL = new SqlDataBase.SelectStruct();
-            SQL.SQLString = strCmIp;
+            SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
+            SQL.SQLString = "Select CmIp from Cminfo where CmIp = '" + EscapeSql(textCmIP.Text) + "'  limit 1";
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
             if (SQL.Succed)
             {
-                SqlDataBase.DMLStruct DML;
-
-                DML = new SqlDataBase.DMLStruct();
+                SqlDataBase.DMLStruct DML = new SqlDataBase.DMLStruct();
 
                 DML.SQLString = "delete from Cminfo  where CmIp='" + EscapeSql(textCmIP.Text) + "'";
 
@@ -144,10 +138,8 @@ namespace CmGatewayManager
             // listView 초기화
             listData.Items.Clear();
 
-            string strSQL = "Select CmIp,CmPort,CmName,CmMemo,LastChangeTime from Cminfo order by CmIp ";
-
             SQL = new SqlDataBase.SelectStruct();
-            SQL.SQLString = strSQL;
+            SQL.SQLString = "Select CmIp,CmPort,CmName,CmMemo,LastChangeTime from Cminfo order by CmIp ";
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
             // 성공여부 처리 
@@ -163,11 +155,11 @@ namespace CmGatewayManager
 
                         listData.Items.Add(new ListViewItem(new string[] {
 
-                                 SQL.ResultSQL[i][0].ToString(),
-                                 SQL.ResultSQL[i][1].ToString(),
-                                 SQL.ResultSQL[i][2].ToString(),
-                                 SQL.ResultSQL[i][3].ToString(),
-                                 SQL.ResultSQL[i][4].ToString()
+                                 SQL.ResultSQL[i][0],
+                                 SQL.ResultSQL[i][1],
+                                 SQL.ResultSQL[i][2],
+                                 SQL.ResultSQL[i][3],
+                                 SQL.ResultSQL[i][4]
                           }));
 
                     }
@@ -206,21 +198,15 @@ namespace CmGatewayManager
             {
                 // The IP acts as the key: a match means update, otherwise insert. One row is
                 // enough to decide.
-                string strCmIp = "Select CmIp from Cminfo where CmIp = '" + EscapeSql(textCmIP.Text) + "'  limit 1";
-
-
-                SqlDataBase.SelectStruct SQL;
-                SQL = new SqlDataBase.SelectStruct();
-                SQL.SQLString = strCmIp;
+                SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
+                SQL.SQLString = "Select CmIp from Cminfo where CmIp = '" + EscapeSql(textCmIP.Text) + "'  limit 1";
                 SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
                 bool saved = true;
 
                 if (SQL.Succed)
                 {
                    
-                        SqlDataBase.DMLStruct DML;
-
-                        DML = new SqlDataBase.DMLStruct();
+                        SqlDataBase.DMLStruct DML = new SqlDataBase.DMLStruct();
 
                         DML.SQLString = "UPDATE Cminfo SET CmName='" + EscapeSql(textCMName.Text) + "' , CmPort='" + EscapeSql(textPort.Text) + "',CmMemo='" + EscapeSql(textCmMwmo.Text) + "',LastChangeTime = '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' WHERE CmIp = '" + EscapeSql(textCmIP.Text) + "'";
 
@@ -239,7 +225,7 @@ namespace CmGatewayManager
                 {
 
 
-                    if (this.InsertTenant())
+                    if (this.InsertCm())
                         this.DisplayView();
                     else
                         saved = false;
@@ -255,14 +241,14 @@ namespace CmGatewayManager
         private void ButtonDelete_Click(object sender, EventArgs e)
         {
 
-            // The selected index is saved before DeleteTenant, because DisplayView rebuilds the
+            // The selected index is saved before DeleteCm, because DisplayView rebuilds the
             // list and drops the selection.
             int nSelectedIndex = 0;
 
             if (listData.SelectedItems.Count > 0)
                 nSelectedIndex = listData.SelectedItems[0].Index;
 
-            DeleteTenant();
+            DeleteCm();
 
 
             if (listData.Items.Count > 0)
@@ -292,18 +278,18 @@ namespace CmGatewayManager
         {
             // A row with an empty IP copies only IP and port. Name and memo keep whatever they
             // held before.
-            if (listData.Items[e.ItemIndex].SubItems[0].Text.ToString() != "")
+            if (listData.Items[e.ItemIndex].SubItems[0].Text != "")
             {
-                textCmIP.Text = listData.Items[e.ItemIndex].SubItems[0].Text.ToString();
-                textPort.Text = listData.Items[e.ItemIndex].SubItems[1].Text.ToString();
-                textCMName.Text = listData.Items[e.ItemIndex].SubItems[2].Text.ToString();
-                textCmMwmo.Text = listData.Items[e.ItemIndex].SubItems[3].Text.ToString();
+                textCmIP.Text = listData.Items[e.ItemIndex].SubItems[0].Text;
+                textPort.Text = listData.Items[e.ItemIndex].SubItems[1].Text;
+                textCMName.Text = listData.Items[e.ItemIndex].SubItems[2].Text;
+                textCmMwmo.Text = listData.Items[e.ItemIndex].SubItems[3].Text;
 
             }
             else
             {
-                textCmIP.Text = listData.Items[e.ItemIndex].SubItems[0].Text.ToString();
-                textPort.Text = listData.Items[e.ItemIndex].SubItems[1].Text.ToString();
+                textCmIP.Text = listData.Items[e.ItemIndex].SubItems[0].Text;
+                textPort.Text = listData.Items[e.ItemIndex].SubItems[1].Text;
                 MessageBox.Show("Fail Data Select");
             }
           

@@ -47,10 +47,10 @@ namespace CmGatewayManager
         {
             // The folder and file name are joined with a single backslash, so the folder text
             // should not end in one.
-            string str = this.textOutFilePath.Text + "\\" + this.textOutFileName.Text;
+            string filePath = this.textOutFilePath.Text + "\\" + this.textOutFileName.Text;
             // This only asks for confirmation. The stream below opens with FileMode.Create, so an
             // existing file is overwritten.
-            if (System.IO.File.Exists(str) && MessageBox.Show("'Yes' File Over Write.\r\rContinue? ▶▶ ", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question).ToString() != "Yes")
+            if (System.IO.File.Exists(filePath) && MessageBox.Show("'Yes' File Over Write.\r\rContinue? ▶▶ ", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question).ToString() != "Yes")
             {
                 return true;
             }
@@ -58,33 +58,32 @@ namespace CmGatewayManager
             {
                 // The column order here fixes the indices 0 to 6 read below. Sorting by
                 // SerialNumber and then TenantCode keeps the output order stable.
-                string str1 = "Select SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime from TenantInfo order by SerialNumber,TenantCode ";
                 SqlDataBase.SelectStruct selectStruct = new SqlDataBase.SelectStruct()
                 {
-                    SQLString = str1
+                    SQLString = "Select SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime from TenantInfo order by SerialNumber,TenantCode "
                 };
                 SqlDataBase.ChoiceDbSelect(ref selectStruct, SqlDataBase.DataBaseName);
                 // If the select fails, no file is created or touched and no message is shown.
                 if (selectStruct.Succed)
                 {
-                    using (System.IO.FileStream fileStream = new System.IO.FileStream(str, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 8, System.IO.FileOptions.Asynchronous))
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 8, System.IO.FileOptions.Asynchronous))
                     {
-                        string str2 = "";
+                        string line = "";
                         for (int i = 0; i < selectStruct.ResultSQL.Count; i++)
                         {
-                            str2 = "";
+                            line = "";
                             // Each line ends up as 7 fields, each followed by a tab (7 tabs in
                             // all), then CRLF. Encoding.UTF8.GetBytes emits no byte-order mark, so
                             // the file has none.
-                            str2 = str2 + selectStruct.ResultSQL[i][0].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][1].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][2].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][3].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][4].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][5].ToString() + "\t";
-                            str2 = str2 + selectStruct.ResultSQL[i][6].ToString() + "\t\r\n";
-                            byte[] bytes = Encoding.UTF8.GetBytes(str2);
-                            fileStream.Write(bytes, 0, (int)bytes.Length);
+                            line = line + selectStruct.ResultSQL[i][0] + "\t";
+                            line = line + selectStruct.ResultSQL[i][1] + "\t";
+                            line = line + selectStruct.ResultSQL[i][2] + "\t";
+                            line = line + selectStruct.ResultSQL[i][3] + "\t";
+                            line = line + selectStruct.ResultSQL[i][4] + "\t";
+                            line = line + selectStruct.ResultSQL[i][5] + "\t";
+                            line = line + selectStruct.ResultSQL[i][6] + "\t\r\n";
+                            byte[] bytes = Encoding.UTF8.GetBytes(line);
+                            fileStream.Write(bytes, 0, bytes.Length);
                         }
                         fileStream.Close();
                         fileStream.Dispose();
@@ -133,12 +132,12 @@ namespace CmGatewayManager
             // message box closes.
             this.ButtonRun.Enabled = false;
             this.ButtonExit.Enabled = false;
-            bool flag = true;
+            bool succeeded = true;
             if (CmGatewayManager.OutFileForm.DevOutTextFile == "TenantRegForm")
             {
-                flag = this.OutTextFileTenant();
+                succeeded = this.OutTextFileTenant();
             }
-            if (flag)
+            if (succeeded)
             {
                 MessageBox.Show("Process OK");
             }

@@ -27,11 +27,11 @@ namespace MellaTec
         {
             this.Close();
         }
-        private int SearchPassword(string UserID)
+        private int FindUserIndex(string UserID)
         {
             for (int i = 0; i < this.UserList.Items.Count; i++)
             {
-                if (this.UserList.Items[i].SubItems[0].Text.ToString() == UserID)
+                if (this.UserList.Items[i].SubItems[0].Text == UserID)
                 {
                     return i;
                 }
@@ -41,8 +41,7 @@ namespace MellaTec
 
         private bool UpdatePassword(string Userid, string Password)
         {
-            SqlDataBase.DMLStruct SQL;
-            SQL = new SqlDataBase.DMLStruct();
+            SqlDataBase.DMLStruct SQL = new SqlDataBase.DMLStruct();
 
             // 전체 문장 만들기
             SQL.SQLString = "UPDATE [UserListPassword] SET ";
@@ -67,7 +66,7 @@ namespace MellaTec
             }
         }
 
-        private bool InsertUserList()
+        private bool SavePasswords()
         {
             SqlDataBase.SelectStruct SQL;
 
@@ -75,10 +74,8 @@ namespace MellaTec
             bool IsSaved = true;
             int index = -1;
 
-            string SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
-
             SQL = new SqlDataBase.SelectStruct();
-            SQL.SQLString = SQLString;
+            SQL.SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
 
 
             SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
@@ -86,14 +83,14 @@ namespace MellaTec
             {
                 for (int i = 0; i < SQL.ResultSQL.Count; i++)
                 {
-                    index = SearchPassword(SQL.ResultSQL[i][0].ToString());
+                    index = FindUserIndex(SQL.ResultSQL[i][0]);
 
                     if (index != -1)
                     {
-                        if (SQL.ResultSQL[i][1].ToString() != this.UserList.Items[index].SubItems[1].Text)
+                        if (SQL.ResultSQL[i][1] != this.UserList.Items[index].SubItems[1].Text)
                         {
                          // A failed update ends the save; the ones before it still reach the gateway below.
-                         if (!UpdatePassword(SQL.ResultSQL[i][0].ToString(), this.UserList.Items[index].SubItems[1].Text)) { IsSaved = false; break; }
+                         if (!UpdatePassword(SQL.ResultSQL[i][0], this.UserList.Items[index].SubItems[1].Text)) { IsSaved = false; break; }
 
                          IsUpdate = true;
                         }
@@ -110,10 +107,10 @@ namespace MellaTec
 
             if (IsUpdate == true)
             {
-                SqlDataBase.SelectStruct SQL1 = new SqlDataBase.SelectStruct();
-                SQL1.SQLString = "Select Update All List";
-                SqlDataBase.IP_DbSelect(ref SQL1, LocalGateIP, LocalGatePort);
-                if (!SQL1.Succed) MessageBox.Show("Gateway Update All List fail !!!!");
+                SqlDataBase.SelectStruct GatewaySelect = new SqlDataBase.SelectStruct();
+                GatewaySelect.SQLString = "Select Update All List";
+                SqlDataBase.IP_DbSelect(ref GatewaySelect, LocalGateIP, LocalGatePort);
+                if (!GatewaySelect.Succed) MessageBox.Show("Gateway Update All List fail !!!!");
             }
 
             return IsSaved;
@@ -122,10 +119,10 @@ namespace MellaTec
 
         private void UserList_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
         {
-            if (this.UserList.Items[e.ItemIndex].SubItems[0].Text.ToString() != "")
+            if (this.UserList.Items[e.ItemIndex].SubItems[0].Text != "")
             {
-                textUser.Text = this.UserList.Items[e.ItemIndex].SubItems[0].Text.ToString();
-                textPassword.Text = this.UserList.Items[e.ItemIndex].SubItems[1].Text.ToString();
+                textUser.Text = this.UserList.Items[e.ItemIndex].SubItems[0].Text;
+                textPassword.Text = this.UserList.Items[e.ItemIndex].SubItems[1].Text;
             }
             else
             {
@@ -141,10 +138,8 @@ namespace MellaTec
 
                 this.UserList.Items.Clear();
 
-                string SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
-
                 SQL = new SqlDataBase.SelectStruct();
-                SQL.SQLString = SQLString;
+                SQL.SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
 
 
 
@@ -156,9 +151,9 @@ namespace MellaTec
                         for (int i = 0; i < SQL.ResultSQL.Count; i++)
                         {
                             this.UserList.Items.Add(new ListViewItem(new string[] {
-                       SQL.ResultSQL[i][0].ToString(),
-                       SQL.ResultSQL[i][1].ToString(),
-                       SQL.ResultSQL[i][2].ToString()
+                       SQL.ResultSQL[i][0],
+                       SQL.ResultSQL[i][1],
+                       SQL.ResultSQL[i][2]
                     }));
                         }
                     });
@@ -176,12 +171,8 @@ namespace MellaTec
         {
             try
             {
-                string SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp";
-
-                SqlDataBase.SelectStruct SQL;
-
-                SQL = new SqlDataBase.SelectStruct();
-                SQL.SQLString = SQLString;
+                SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
+                SQL.SQLString = "Select CmgateIp,GwPort,CmGatewayName,LogFileName,LogFilePath,logLevel,LogFileSize,LOGPolicyDay,active,GwMemo,LastChangeTime from CmGatewayInfo order by CmgateIp";
 
                 SqlDataBase.ChoiceDbSelect(ref SQL, SqlDataBase.DataBaseName);
 
@@ -189,8 +180,8 @@ namespace MellaTec
                 {
                     try
                     {
-                        LocalGateIP = SQL.ResultSQL[0][0].ToString();
-                        LocalGatePort = SQL.ResultSQL[0][1].ToString();
+                        LocalGateIP = SQL.ResultSQL[0][0];
+                        LocalGatePort = SQL.ResultSQL[0][1];
 
                     }
                     catch
@@ -224,9 +215,8 @@ namespace MellaTec
                 User = this.textUser.Text;
                 for (int i = 0; i < UserList.Items.Count; i++)
                 {
-                    if (UserList.Items[i].SubItems[0].Text.ToString() == User)
+                    if (UserList.Items[i].SubItems[0].Text == User)
                     {
-                        User = this.textUser.Text;
                         index = i;
                         break;
                     }
@@ -254,7 +244,7 @@ namespace MellaTec
         {
             ButtonSave.Enabled = false;
 
-            if (InsertUserList())
+            if (SavePasswords())
             {
                 UserListDisplay();
             }
@@ -265,16 +255,13 @@ namespace MellaTec
 
         private void button1_Click(object sender, EventArgs e)
         {
-            SqlDataBase.SelectStruct SQL;
-
-            SQL = new SqlDataBase.SelectStruct();
+            SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
             SQL.SQLString = "Select [UserNumber],[Password],[LastChangeTime] From [UserListPassword] ";
 
             SqlDataBase.IP_DbSelect(ref SQL, "203.0.113.24", "808");
 
             if(SQL.Succed)
             {
-                int i = 0;
 
             }
         }
@@ -295,9 +282,8 @@ namespace MellaTec
                 User = this.textUser.Text;
                 for (int i = 0; i < UserList.Items.Count; i++)
                 {
-                    if (UserList.Items[i].SubItems[0].Text.ToString() == User)
+                    if (UserList.Items[i].SubItems[0].Text == User)
                     {
-                        User = this.textUser.Text;
                         index = i;
                         break;
                     }
@@ -341,9 +327,8 @@ namespace MellaTec
                 User = this.textUser.Text;
                 for (int i = 0; i < UserList.Items.Count; i++)
                 {
-                    if (UserList.Items[i].SubItems[0].Text.ToString() == User)
+                    if (UserList.Items[i].SubItems[0].Text == User)
                     {
-                        User = this.textUser.Text;
                         index = i;
                         break;
                     }
@@ -371,12 +356,8 @@ namespace MellaTec
             {
                 try
                 {
-                    string SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
-
-                    SqlDataBase.SelectStruct SQL;
-
-                    SQL = new SqlDataBase.SelectStruct();
-                    SQL.SQLString = SQLString;
+                    SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
+                    SQL.SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
 
 
 
@@ -408,12 +389,8 @@ namespace MellaTec
             {
                 try
                 {
-                    string SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
-
-                    SqlDataBase.SelectStruct SQL;
-
-                    SQL = new SqlDataBase.SelectStruct();
-                    SQL.SQLString = SQLString;
+                    SqlDataBase.SelectStruct SQL = new SqlDataBase.SelectStruct();
+                    SQL.SQLString = "Select [UserNumber] , [Password], [LastChangeTime] from [UserListPassword] order by [UserNumber]";
 
 
 
@@ -443,14 +420,14 @@ namespace MellaTec
 
 
 
-            Thread SendThread = new Thread(Test1);
-            SendThread.IsBackground = true;
-            SendThread.Start(new object[] { "start" });
+            Thread Test1Thread = new Thread(Test1);
+            Test1Thread.IsBackground = true;
+            Test1Thread.Start(new object[] { "start" });
 
 
-            Thread SendThread1 = new Thread(Test2);
-            SendThread1.IsBackground = true;
-            SendThread1.Start(new object[] { "start" });
+            Thread Test2Thread = new Thread(Test2);
+            Test2Thread.IsBackground = true;
+            Test2Thread.Start(new object[] { "start" });
 
 
 
