@@ -16,19 +16,18 @@ namespace setup
         [STAThread]
         static void Main()
         {
-            string m_strTitle = string.Empty;
-            string m_strPreProductCode = string.Empty;
+            string strTitle = string.Empty;
+            string strPreProductCode = string.Empty;
             string[] KillProcesses = new string[0];
             string[] BackupFiles = new string[0];
-            string[] strArray = null;
-            strArray = ReadIniFile("[ProductName]");
+            string[] strArray = ReadIniFile("[ProductName]");
             // Title and product code are used only when their section holds exactly one line;
             // otherwise they stay empty.
             if (strArray.Length == 1)
-                m_strTitle = strArray[0];
+                strTitle = strArray[0];
             strArray = ReadIniFile("[PreProductCode]");
             if (strArray.Length == 1)
-                m_strPreProductCode = strArray[0];
+                strPreProductCode = strArray[0];
 
             strArray = ReadIniFile("[KillProcesses]");
             if (strArray.Length > 0)
@@ -41,17 +40,17 @@ namespace setup
 
             // A null or empty result means the earlier version is not registered under that
             // product code, so no prompt, backup or uninstall happens.
-            string path = ExistPreVersion(m_strPreProductCode);
+            string path = ExistPreVersion(strPreProductCode);
             if (!string.IsNullOrEmpty(path))
             {
-                DialogResult ret = MessageBox.Show("This setup will perform an updrade of '" + m_strTitle + "'. Do you want to continue?", m_strTitle + " - InstallShield Wizard", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult ret = MessageBox.Show("This setup will perform an updrade of '" + strTitle + "'. Do you want to continue?", strTitle + " - InstallShield Wizard", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (ret == DialogResult.No)
                     return;
                 // Files are backed up before uninstalling because the silent removal may delete
                 // them from the install folder.
                 if (Directory.Exists(path))
                     BackupPreVersionConfigFiles(path, BackupFiles, true);
-                UninstallPreVersion(m_strPreProductCode, KillProcesses);
+                UninstallPreVersion(strPreProductCode, KillProcesses);
             }
             try
             {
@@ -216,7 +215,7 @@ namespace setup
                 // and WaitForExit return.
                 p.StandardInput.Close();
                 //阻塞式
-                string strOutput = p.StandardOutput.ReadToEnd();
+                p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
                 p.Close();
             }
@@ -243,14 +242,14 @@ namespace setup
 			{
 				// ASCII decoding turns non-ASCII bytes into "?", so values should be plain ASCII.
 				Reader = new StreamReader(FilePath, System.Text.Encoding.ASCII);
-				bool bFlag = false;
+				bool bInSection = false;
 
 				while (true)
 				{
-					string ss = Reader.ReadLine();
-					if (ss == null)
+					string line = Reader.ReadLine();
+					if (line == null)
 						break;
-					if (ss.Trim() == string.Empty)
+					if (line.Trim() == string.Empty)
 					{
 						continue;
 					}
@@ -258,25 +257,25 @@ namespace setup
 					{
 						// A section header must match the whole line exactly, with no surrounding
 						// spaces; name includes the brackets.
-						if ((!bFlag) && (name == ss))
+						if ((!bInSection) && (name == line))
 						{
-							bFlag = true;
+							bInSection = true;
 							continue;
 						}
 						
 						// The next line starting with "[" ends the section, so only the first
 						// matching section is read.
-						if ((bFlag) && (ss.Trim()[0] == '['))
+						if ((bInSection) && (line.Trim()[0] == '['))
 						{
-							bFlag = false;
+							bInSection = false;
 							break;
 						}
 						
  
-						if (bFlag)
+						if (bInSection)
 						{
-							if (Convert.ToString(ss) != string.Empty)
-								lists.Add(ss);
+							if (line != string.Empty)
+								lists.Add(line);
 						}
 					}
 				}
