@@ -11,8 +11,9 @@ using CmGatewayManager.Class;
 using MellaTec;
 using Xunit;
 
-// M3, M9, M10: the admin tool with the gateway service. The product runs from a folder of its own
-// (a copy of bin/, as installed) with its own CM_Gateway_DB.db, holding one gateway on 127.0.0.1
+// The admin tool with the gateway service: service buttons, gateway state, user passwords. The
+// product runs from a folder of its own (a copy of bin/, as installed) with its own
+// CM_Gateway_DB.db, holding one gateway on 127.0.0.1
 // with a tenant "7" on one CM; the gateway runs as the service ELVIZOGatewayService through the
 // service-manager stand-in (sc).
 public class AdminToolGatewayTests : IDisposable
@@ -101,7 +102,7 @@ public class AdminToolGatewayTests : IDisposable
     }
 
     [Fact]
-    public void M3_ServiceInstallStartStopUninstall_ButtonsFollowTheState()
+    public void ServiceInstallStartStopUninstall_ButtonsFollowTheState()
     {
         var start = TestPaths.Mono("CmGatewayManager.exe", app);
         adminTool = Process.Start(start);
@@ -146,7 +147,7 @@ public class AdminToolGatewayTests : IDisposable
     }
 
     [Fact]
-    public void M9_GatewayState_ActiveCountClientsFiltersChecksAndClientMove()
+    public void GatewayState_ActiveCountClientsFiltersChecksAndClientMove()
     {
         StartGateway();
         using (var first = Register("7001"))
@@ -201,7 +202,7 @@ public class AdminToolGatewayTests : IDisposable
     }
 
     [Fact]
-    public void Rule_ClientMoveGoesToTheRelayOfTheTargetWhenItHasOne()
+    public void ClientMoveGoesToTheRelayOfTheTargetWhenItHasOne()
     {
         AdminToolUi.Exec("INSERT INTO ClientIPPolicy (CmgateIp,BackupIP,BackupPort,RedundancyDEV,RelayIP,RelayPort) VALUES ('127.0.0.1','127.0.0.1',@p0,'Geo Redundancy','127.0.0.1','18999'),('127.0.0.1','127.0.0.2','1','Local Redundancy','','')", port);
         StartGateway();
@@ -234,7 +235,7 @@ public class AdminToolGatewayTests : IDisposable
     }
 
     [Fact]
-    public void M10_UserPasswords_RandomTypedClearSaveAndGatewayReloads()
+    public void UserPasswords_RandomTypedClearSaveAndGatewayReloads()
     {
         StartGateway();
         // The gateway creates UserListPassword as it starts.

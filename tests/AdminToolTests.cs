@@ -6,7 +6,7 @@ using CmGatewayManager;
 using CmGatewayManager.Class;
 using Xunit;
 
-// M1, M2, M5 to M8: each screen of the admin tool in the test process, on a database of its own,
+// Each screen of the admin tool in the test process, on a database of its own,
 // through the screen's own handlers; then the rules those screens rely on.
 public class AdminToolTests : IDisposable
 {
@@ -25,7 +25,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M1_CmReg_ListSaveUpdateDeleteAndRefuseEmpty()
+    public void CmReg_ListSaveUpdateDeleteAndRefuseEmpty()
     {
         var form = AdminToolUi.Open<CmReg>();
         try
@@ -65,7 +65,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M2_GatewayReg_PicksCmsSavesGatewayAndCmListWithLogPath()
+    public void GatewayReg_PicksCmsSavesGatewayAndCmListWithLogPath()
     {
         AdminToolUi.Exec("INSERT INTO Cminfo (CmIp,CmPort,CmName,CmMemo,LastChangeTime) VALUES ('127.0.0.11','5001','CM A','',''),('127.0.0.12','5002','CM B','','')");
         var form = AdminToolUi.Open<GatewayRegForm>();
@@ -124,7 +124,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M5_ClientPolicy_ShowsTenantsEditsBackupListAndSavesWithVcPbx()
+    public void ClientPolicy_ShowsTenantsEditsBackupListAndSavesWithVcPbx()
     {
         AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp,GwPort,CmGatewayName) VALUES ('127.0.0.1','8080','GW one')");
         AdminToolUi.Exec("INSERT INTO Cminfo (CmIp,CmName) VALUES ('127.0.0.11','CM A'),('127.0.0.12','CM B')");
@@ -183,7 +183,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M6_DBSync_RefusesMissingFieldsSavesUpdatesAndDeletes()
+    public void DBSync_RefusesMissingFieldsSavesUpdatesAndDeletes()
     {
         AdminToolUi.Exec("INSERT INTO CmGatewayInfo (CmgateIp,CmGatewayName) VALUES ('127.0.0.1','GW one')");
         AdminToolUi.Exec("INSERT INTO SyncTableName (Sync_tablename,SyncTableMemo) VALUES ('TenantInfo','tenants'),('UserListPassword','users')");
@@ -230,7 +230,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M7_TableName_ListSaveDelete()
+    public void TableName_ListSaveDelete()
     {
         var form = AdminToolUi.Open<TableNameForm>();
         try
@@ -265,7 +265,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void M8_TenantExport_FromTheMainWindowWritesTheTenantList()
+    public void TenantExport_FromTheMainWindowWritesTheTenantList()
     {
         AdminToolUi.Exec("INSERT INTO TenantInfo (SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime) VALUES ('2','T2','127.0.0.12','72','B Co','m2','2024-01-02 00:00:00'),('1','T1','127.0.0.11','71','A Co','m1','2024-01-01 00:00:00')");
         var main = AdminToolUi.Open<MainForm>();
@@ -293,7 +293,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void Rule_SaveInsertsOrUpdatesByKey()
+    public void SaveInsertsOrUpdatesByKey()
     {
         var cm = AdminToolUi.Open<CmReg>();
         var table = AdminToolUi.Open<TableNameForm>();
@@ -320,7 +320,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void Rule_SaveThatWritesNothingSaysSoAndKeepsTheGatewayRow()
+    public void SaveThatWritesNothingSaysSoAndKeepsTheGatewayRow()
     {
         AdminToolUi.Exec("DROP TABLE Cminfo");
         AdminToolUi.Exec("DROP TABLE SyncTableName");
@@ -349,7 +349,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void Rule_OldClientIPPolicyGainsRelayColumnsKeepingItsRows()
+    public void OldClientIPPolicyGainsRelayColumnsKeepingItsRows()
     {
         AdminToolUi.Exec("DROP TABLE ClientIPPolicy");
         AdminToolUi.Exec("CREATE TABLE ClientIPPolicy (CmgateIp varchar(100) NOT NULL, BackupIP varchar(100), BackupPort varchar(100), RedundancyDEV varchar(100), LastChangeTime varchar(20), PRIMARY KEY (CmgateIp, BackupIP, BackupPort))");
@@ -376,7 +376,7 @@ public class AdminToolTests : IDisposable
     }
 
     [Fact]
-    public void Rule_ExportFileLayout_SevenTabEndedFieldsCrLfUtf8WithoutBom()
+    public void ExportFileLayout_SevenTabEndedFieldsCrLfUtf8WithoutBom()
     {
         AdminToolUi.Exec("INSERT INTO TenantInfo (SerialNumber,TenantCode,CmIP,PrefixCode,CompanyName,CmMwmo,LastChangeTime) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6)",
             "1", "T1", "127.0.0.11", "71", "Café", "", "2024-01-01 00:00:00");

@@ -69,7 +69,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G1_KeepAliveIsSwitchedOnForTheCmConnection()
+    public void KeepAliveIsSwitchedOnForTheCmConnection()
     {
         using (var cm = new TcpClient("127.0.0.1", gw.CmPort))
         {
@@ -79,7 +79,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G3_Registration_AnswersTenantPrefixAndPolicy_UnknownTenantIsLogged()
+    public void Registration_AnswersTenantPrefixAndPolicy_UnknownTenantIsLogged()
     {
         GatewayDatabase.Exec("DELETE FROM ClientIpPolicy_VC_IP; INSERT INTO ClientIpPolicy_VC_IP (CmgateIp, VcIP, VcPort) VALUES ('127.0.0.1', '127.0.0.1', '5060')");
         Thread.Sleep(2500);
@@ -102,7 +102,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G4_G5_Authentication_FirstRegistrySuccessFailureAndPasswordChange()
+    public void Authentication_FirstRegistrySuccessFailureAndPasswordChange()
     {
         using (var client = new GatewayClient(gw.Port, "1040"))
         {
@@ -127,7 +127,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G6_G7_MakeCall_ResponseAndEventsAsJson_PushedEventReachesMonitoringClient()
+    public void MakeCall_ResponseAndEventsAsJson_PushedEventReachesMonitoringClient()
     {
         using (var caller = gw.Monitored("1061"))
         {
@@ -150,7 +150,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G6_FaultAndTransferResponseOfARequest_ReachTheDeviceThatAskedOnly()
+    public void FaultAndTransferResponseOfARequest_ReachTheDeviceThatAskedOnly()
     {
         using (var a = gw.Monitored("1071"))
         using (var b = gw.Monitored("1072"))
@@ -170,7 +170,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G8_MonitorStop_StopsMonitoringAndRemovesTheClient()
+    public void MonitorStop_StopsMonitoringAndRemovesTheClient()
     {
         using (var client = gw.Monitored("1081"))
         {
@@ -183,7 +183,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G9_TenantAndPolicyChangesInTheDatabase_ReachMemory()
+    public void TenantAndPolicyChangesInTheDatabase_ReachMemory()
     {
         GatewayDatabase.Exec("INSERT INTO TenantInfo (SerialNumber, TenantCode, CmIP, CompanyName) VALUES ('2', '20', '127.0.0.1', 'Second')");
         GatewayDatabase.Exec("INSERT INTO ClientIPPolicy (CmgateIp, BackupIP, BackupPort, RedundancyDEV, RelayIP, RelayPort) VALUES ('127.0.0.1', '127.0.0.3', '9003', 'Local Redundancy', '', '')");
@@ -205,7 +205,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G10_ClientMove_TellsThatClientItsNewGateway()
+    public void ClientMove_TellsThatClientItsNewGateway()
     {
         using (var client = new GatewayClient(gw.Port, "1091"))
         {
@@ -223,7 +223,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G11_RemoteSelect_AndUpdateAllListReloadsUsersAndAsksClientsToRegister()
+    public void RemoteSelect_AndUpdateAllListReloadsUsersAndAsksClientsToRegister()
     {
         var select = new SqlDataBase.SelectStruct { SQLString = "Select CmgateIp,GwPort from CmGatewayInfo" };
         SqlDataBase.IP_DbSelect(ref select, "127.0.0.1", gw.Port.ToString());
@@ -248,7 +248,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G12_Replication_TakesPasswordsFromTheBackupGateway()
+    public void Replication_TakesPasswordsFromTheBackupGateway()
     {
         GatewayDatabase.Exec("INSERT INTO ClientIPPolicy (CmgateIp, BackupIP, BackupPort, RedundancyDEV, RelayIP, RelayPort) VALUES ('127.0.0.1', '127.0.0.2', '9002', 'Geo Redundancy', '', '')");
         Replication_DB.BackupGatewayIP.Clear();
@@ -269,7 +269,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void G13_LogFiles_RollOverBySize_AndOldDaysAreDeleted()
+    public void LogFiles_RollOverBySize_AndOldDaysAreDeleted()
     {
         var info = SignalAndLog.LOG.m_Log_Lib_Info;
         string old = Path.Combine(GatewayDatabase.LogDir, info.LogFileName + "_" + DateTime.Now.AddDays(-40).ToString("yyyy_MM_dd") + "_0000.LOG");
@@ -285,7 +285,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         try
         {
             for (int i = 0; i < 40; i++)
-                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Event, "G13", new string('x', 100), "");
+                SignalAndLog.LOG.LogWrite(SignalAndLog.LogType.Event, "roll-over", new string('x', 100), "");
         }
         finally
         {
@@ -299,7 +299,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void Rules_SelectSuccedsOnlyWithRows()
+    public void SelectSucceedsOnlyWithRows()
     {
         Assert.False(Select("Select CmIp from Cminfo where CmIp = 'none'").Succed);
         Assert.False(Select("Select nothing from nowhere").Succed);
@@ -309,7 +309,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void Rules_AuthInfoParsing()
+    public void AuthInfoParsing()
     {
         string message = "DEVICEID:1001,RCCVVERSION:R1.0.21,AUTH:1001|" + GatewayClient.Encrypt("a,b") + ",NEWPASS:" + GatewayClient.Encrypt("cur") + "|" + GatewayClient.Encrypt("new");
         var auth = new SignalAndLog.AuthInfo(ref message);
@@ -323,7 +323,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     }
 
     [Fact]
-    public void Rules_TenantPrefixMatching()
+    public void TenantPrefixMatching()
     {
         ArrayList saved = SignalAndLog.TenantPrefixList;
         try

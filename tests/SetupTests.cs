@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using Xunit;
 
-// S1 and S2: setup.exe runs from a folder of its own with upgrade.ini and upgrade.dat beside it,
+// setup.exe runs from a folder of its own with upgrade.ini and upgrade.dat beside it,
 // as a user starts it; the earlier version's Uninstall key lives in the tests' own registry folder.
 public class SetupTests : IDisposable
 {
@@ -37,7 +37,7 @@ public class SetupTests : IDisposable
     }
 
     [Fact]
-    public void S1_UpgradeWithoutEarlierVersion_RunsAndDeletesUpgradeExe()
+    public void UpgradeWithoutEarlierVersion_RunsAndDeletesUpgradeExe()
     {
         var setup = StartSetup(Path.Combine(dir, "none"), Path.Combine(dir, "cmd.log"));
         Assert.True(setup.WaitForExit(60000));
@@ -50,7 +50,7 @@ public class SetupTests : IDisposable
     [InlineData("Return", "old", false)]
     [InlineData("Tab Return", null, false)]
     [InlineData("Return", null, true)]
-    public void S2_UpgradeOverEarlierVersion_AsksBacksUpUninstallsAndRestores(string key, string cfgAfter, bool installerLocksCfg)
+    public void UpgradeOverEarlierVersion_AsksBacksUpUninstallsAndRestores(string key, string cfgAfter, bool installerLocksCfg)
     {
         string install = Directory.CreateDirectory(Path.Combine(dir, "install")).FullName;
         File.WriteAllText(Path.Combine(install, "a.cfg"), "old");
