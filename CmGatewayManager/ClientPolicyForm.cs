@@ -173,8 +173,7 @@ namespace CmGatewayManager
                 tr = Connect.BeginTransaction();
                 Insertcmd.Transaction = tr;
                 using (SQLiteCommand Deletecmd = new SQLiteCommand(DmlSQL.SQLString, Connect, tr)) Deletecmd.ExecuteNonQuery();
-                // The command is prepared once. Only the parameter values change for each row in
-                // the loop.
+                // The command is prepared first; its parameter values are set after it.
                 Insertcmd.Prepare();
 
                 paramcoll["@CmgateIp"].Value = comboGateWayIP.SelectedItem.ToString();
