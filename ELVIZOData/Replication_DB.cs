@@ -39,12 +39,12 @@ namespace ELVIZOData
             {
                 for (int i = 0; i < SelectTB.ResultSQL.Count; i++)
                 {
-                    if (SignalAndLog.GatewayIP != SelectTB.ResultSQL[i][1].ToString())
+                    if (SignalAndLog.GatewayIP != SelectTB.ResultSQL[i][1])
                     {
-                        if (SelectTB.ResultSQL[i][1].ToString() != "")
+                        if (SelectTB.ResultSQL[i][1] != "")
                         {
-                            BackupGatewayIP.Add(SelectTB.ResultSQL[i][1].ToString());
-                            BackupGatewayPort.Add(SelectTB.ResultSQL[i][3].ToString());
+                            BackupGatewayIP.Add(SelectTB.ResultSQL[i][1]);
+                            BackupGatewayPort.Add(SelectTB.ResultSQL[i][3]);
                         }
 
                     }
@@ -129,11 +129,11 @@ namespace ELVIZOData
                         Replication_DB.UserList All_UserListData = new Replication_DB.UserList();
                         for (int k = 0; k < QueryTable.ResultSQL.Count; k++)
                         {
-                            All_UserListData.DeviceID = QueryTable.ResultSQL[k][0].ToString();
-                            All_UserListData.Password = QueryTable.ResultSQL[k][1].ToString();
+                            All_UserListData.DeviceID = QueryTable.ResultSQL[k][0];
+                            All_UserListData.Password = QueryTable.ResultSQL[k][1];
                            
                             // A change time in another form leaves DateTime.MinValue, so a backup gateway's copy counts as newer.
-                            DateTime.TryParseExact(QueryTable.ResultSQL[k][2].ToString(), "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out All_UserListData.LastTime);
+                            DateTime.TryParseExact(QueryTable.ResultSQL[k][2], "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out All_UserListData.LastTime);
                             if (!All_UserList.Cast<Replication_DB.UserList>().Any(u => u.DeviceID == All_UserListData.DeviceID))
                             {
                                 All_UserList.Add(All_UserListData);
@@ -193,12 +193,12 @@ namespace ELVIZOData
                                                     UpdateUserListPWD.SQLString = "UPDATE [UserListPassword] SET ";
                                                     UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[Password]='" + BackupDB.ResultSQL[BackupRow][1].Replace("'", "''") + "',";
                                                     UpdateUserListPWD.SQLString = UpdateUserListPWD.SQLString + "[LastChangeTime] ='" + BackupDB.ResultSQL[BackupRow][2].Replace("'", "''") + "' where [UserNumber]='"
-                                                        + AuthAccount.AuthId.ToString().Replace("'", "''") + "'";
+                                                        + AuthAccount.AuthId.Replace("'", "''") + "'";
                                                     SqlDataBase.ChoiceDbDML(ref UpdateUserListPWD, SqlDataBase.DataBaseName);
                                                     if (UpdateUserListPWD.Succed)
                                                     {
                                                         //S2:更新MDB _ LIST
-                                                        NewAndUpdate(AuthAccount.AuthId.ToString(), AuthAccount.AuthPassword, PWDTime);
+                                                        NewAndUpdate(AuthAccount.AuthId, AuthAccount.AuthPassword, PWDTime);
                                                     }
                                                     else
                                                     {

@@ -585,17 +585,17 @@ namespace ELVIZOData
                     // CM_REG
                     //The client register is done because it checks the maintenance time of a client.
 
-                    Add_ConnectList(ID_Split[0].ToString(), ID_Split[1].ToString(), ClientIP);
-                    if (ConnectList.ContainsKey(ID_Split[0].ToString()))
+                    Add_ConnectList(ID_Split[0], ID_Split[1], ClientIP);
+                    if (ConnectList.ContainsKey(ID_Split[0]))
                     {
                         Connect_User_State Temp_Connect_User_State = (Connect_User_State)ConnectList[ID_Split[0]];
 
 
                         try
                         {
-                            if (!ConnectList.ContainsKey(ID_Split[0].ToString()))
+                            if (!ConnectList.ContainsKey(ID_Split[0]))
                             {
-                                Add_ConnectList(ID_Split[0].ToString(), ID_Split[1].ToString(), ClientIP);
+                                Add_ConnectList(ID_Split[0], ID_Split[1], ClientIP);
                             }
                             m_ELVIZOManager[Temp_Connect_User_State.CmIP].Get_ClientMessage(ID, "DEVICEID:" + Temp_Connect_User_State.UserID + "Check");
 
@@ -611,7 +611,7 @@ namespace ELVIZOData
                     //Client REG
                     // no send cm data , reg client info
 
-                    Add_ConnectList(ID_Split[0].ToString(), ID_Split[1].ToString(), ClientIP);
+                    Add_ConnectList(ID_Split[0], ID_Split[1], ClientIP);
                 }
                 else
                 {
@@ -620,7 +620,7 @@ namespace ELVIZOData
                     if (Message == "Re_start")
                     {
 
-                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("OnConnected", ID_Split[1].ToString());
+                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("OnConnected", ID_Split[1]);
                     }
                     else
                     {
@@ -647,12 +647,12 @@ namespace ELVIZOData
 
                                     if(rereg)
                                     {
-                                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Auth_Rereg_pass", "Success");
+                                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Auth_Rereg_pass", "Success");
                                         LOG.LogWrite(LogType.NotImplemented, "Authentication Password Re-register", "Success", ClientIP);
                                     }
                                     else
                                     {
-                                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Auth_Rereg_pass", "Failure");
+                                        GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Auth_Rereg_pass", "Failure");
                                         LOG.LogWrite(LogType.Error, "Authentication Password Re-register", "Failure", ClientIP);
                                     }
                                     return;
@@ -662,20 +662,20 @@ namespace ELVIZOData
 
                                 if(authFirstRegistry)
                                 {
-                                    GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Auth_Proc", "Registry");
+                                    GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Auth_Proc", "Registry");
 
                                     LOG.LogWrite(LogType.NotImplemented, "Authentication Process", "Registry", ClientIP);
                                 }
                                 else
                                 { 
-                                    GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Auth_Proc", "Success");
+                                    GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Auth_Proc", "Success");
 
                                     LOG.LogWrite(LogType.NotImplemented, "Authentication Process", "Success", ClientIP);
                                 }
                             }
                             else
                             {
-                                GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Auth_Proc", "Failure");
+                                GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Auth_Proc", "Failure");
                                 LOG.LogWrite(LogType.Error, "Authentication Process", "Failure", ClientIP);
 
                                 return;
@@ -684,14 +684,14 @@ namespace ELVIZOData
 
                         Temp_Connect_User_State = new Connect_User_State();
 
-                        if (ConnectList.ContainsKey(ID_Split[0].ToString()))
+                        if (ConnectList.ContainsKey(ID_Split[0]))
                         {
                             Temp_Connect_User_State = (Connect_User_State)ConnectList[ID_Split[0]];
                             try
                             {
-                                if (!ConnectList.ContainsKey(ID_Split[0].ToString()))
+                                if (!ConnectList.ContainsKey(ID_Split[0]))
                                 {
-                                    Add_ConnectList(ID_Split[0].ToString(), ID_Split[1].ToString(), ClientIP);
+                                    Add_ConnectList(ID_Split[0], ID_Split[1], ClientIP);
                                 }
                                 m_ELVIZOManager[Temp_Connect_User_State.CmIP].Get_ClientMessage(ID, Message);
 
@@ -701,7 +701,7 @@ namespace ELVIZOData
                                     {
                                         Temp_Connect_User_State = new Connect_User_State();
 
-                                        if (ConnectList.ContainsKey(ID_Split[0].ToString()))
+                                        if (ConnectList.ContainsKey(ID_Split[0]))
                                         {
                                             Temp_Connect_User_State = (Connect_User_State)ConnectList[ID_Split[0]];
                                             ConnectList.Remove(Temp_Connect_User_State.UserID);
@@ -721,7 +721,7 @@ namespace ELVIZOData
                         {
                             try
                             {
-                                GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1].ToString() }).addMessage("Re_start", "Re_start");
+                                GlobalHost.ConnectionManager.GetHubContext<MyHub>().Clients.Clients(new List<string> { ID_Split[1] }).addMessage("Re_start", "Re_start");
                             }
                             catch
                             {
@@ -1114,7 +1114,7 @@ namespace ELVIZOData
                     if (m_SelectStruct.Succed)
                     {
                         LOG.LogWrite(LogType.Event, "CheckAuthAccount", "insert User UserListPassword", "");
-                        Replication_DB.NewAndUpdate(authInfo.AuthId.ToString(), authInfo.AuthPassword.ToString(), DateTime.Now);
+                        Replication_DB.NewAndUpdate(authInfo.AuthId, authInfo.AuthPassword, DateTime.Now);
 
                         authFirstRegistry = true;
                         return true;
@@ -1181,7 +1181,7 @@ namespace ELVIZOData
                     if (m_SelectStruct1.Succed)
                     {
                         LOG.LogWrite(LogType.Event, "CheckAuthAccount", "Update User UserListPassword", "");
-                        Replication_DB.NewAndUpdate(authInfo.AuthId.ToString(), authInfo.NewAuthPassword.ToString(), DateTime.Now);
+                        Replication_DB.NewAndUpdate(authInfo.AuthId, authInfo.NewAuthPassword, DateTime.Now);
 
                         return true;
                     }
@@ -1510,13 +1510,13 @@ namespace ELVIZOData
                                 {
                                     try
                                     {
-                                        System.IO.File.Delete(SearchFiles[i].ToString());
+                                        System.IO.File.Delete(SearchFiles[i]);
 
-                                        m_Log_Lib_Info.DeleteFileList += (DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ffff") + " : " + SearchFiles[i].ToString() + " Log File Delete (for Policy ...  Set = " + m_Log_Lib_Info.PolicyDay.ToString() + ")\r\n");
+                                        m_Log_Lib_Info.DeleteFileList += (DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ffff") + " : " + SearchFiles[i] + " Log File Delete (for Policy ...  Set = " + m_Log_Lib_Info.PolicyDay.ToString() + ")\r\n");
                                     }
                                     catch
                                     {
-                                        m_Log_Lib_Info.DeleteFileList += (DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ffff") + " : " + SearchFiles[i].ToString() + " Log File Delete Fail (for Policy ...  Set = " + m_Log_Lib_Info.PolicyDay.ToString() + ")\r\n");
+                                        m_Log_Lib_Info.DeleteFileList += (DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ffff") + " : " + SearchFiles[i] + " Log File Delete Fail (for Policy ...  Set = " + m_Log_Lib_Info.PolicyDay.ToString() + ")\r\n");
                                     }
 
                                 }
@@ -1560,7 +1560,7 @@ namespace ELVIZOData
 
 
                     string LogEndNumber = logFileCount();
-                    m_Log_Lib_Info.NowLogFileName = m_Log_Lib_Info.LogPath + m_Log_Lib_Info.LogFileName + "_" + DateTime.Now.ToString("yyyy_MM_dd") + "_" + LogEndNumber.ToString() + ".LOG";
+                    m_Log_Lib_Info.NowLogFileName = m_Log_Lib_Info.LogPath + m_Log_Lib_Info.LogFileName + "_" + DateTime.Now.ToString("yyyy_MM_dd") + "_" + LogEndNumber + ".LOG";
                     FileInfo NowFileinfo = new FileInfo(m_Log_Lib_Info.NowLogFileName.ToString());
                     m_Log_Lib_Info.FileSize = NowFileinfo.Length;
                     m_Log_Lib_Info.BuffSize = 0;
